@@ -1,0 +1,95 @@
+using Android.Content;
+using Galnoro.Mobile.Core.Controls;
+using Xamarin.Facebook;
+using Xamarin.Facebook.Login;
+using Xamarin.Facebook.Login.Widget;
+using Xamarin.Forms.Platform.Android;
+
+namespace Galnoro.Mobile.Droid.Renderer
+{
+    /// <summary>
+    /// Drives a hidden Facebook LoginButton that is never added to the layout. Clicking the Forms
+    /// button forwards the tap to it.
+    /// </summary>
+    public class FacebookLoginButtonRenderer : ButtonRenderer
+    {
+        private bool disposed;
+        private readonly Context TheContext;
+
+        public LoginButton FbLoginbButton { get; set; }
+
+        public FacebookLoginButtonRenderer(Context ctx) : base(ctx)
+        {
+            TheContext = ctx;
+        }
+
+        class MyFacebookCallback : Java.Lang.Object, IFacebookCallback
+        {
+            private readonly FacebookLoginButton view;
+
+            public MyFacebookCallback(FacebookLoginButton view)
+            {
+                this.view = view;
+            }
+
+            public void OnCancel()
+            {
+                view.OnCancel?.Execute(null);
+            }
+            public void OnError(FacebookException fbException)
+            {
+                view.OnError?.Execute(fbException.Message);
+            }
+            public void OnSuccess(Java.Lang.Object result)
+            {
+                // Runs off the UI thread, so an OnSuccess command that touches views must marshal
+                // back.
+                System.Threading.Tasks.Task.Run(() => {
+                    var loginResult = (LoginResult)result;
+                    view.OnSuccess?.Execute(loginResult.AccessToken.Token);
+                
+                });
+            }
+        }
+
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.Button> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.NewElement != null)
+            {
+                FbLoginbButton = new Xamarin.Facebook.Login.Widget.LoginButton(TheContext)
+                {
+                    LoginBehavior = Xamarin.Facebook.Login.LoginBehavior.NativeWithFallback,
+                };
+                FbLoginbButton.SetReadPermissions("public_profile", "email");
+                // Results reach this callback only through MainActivity.CallbackManager.
+                FbLoginbButton.RegisterCallback(MainActivity.CallbackManager, new MyFacebookCallback(Element as FacebookLoginButton));
+                e.NewElement.Clicked += OnFacebookButtonClicked;
+            }
+        }
+
+        void OnFacebookButtonClicked(object sender, System.EventArgs e)
+        {
+            FbLoginbButton.PerformClick();
+        }
+
+        /// <summary>
+        /// The callback is unregistered before the native button is disposed. The flag makes
+        /// repeated calls do nothing.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && !disposed)
+            {
+                if (FbLoginbButton != null)
+                {
+                    FbLoginbButton.UnregisterCallback(MainActivity.CallbackManager);
+                    FbLoginbButton.Dispose();
+                }
+
+                disposed = true;
+            }
+        }
+    }
+}

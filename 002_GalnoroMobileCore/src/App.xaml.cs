@@ -1,0 +1,44 @@
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using Galnoro.Mobile.Core.Infraestructure;
+using Galnoro.Mobile.Core.Services;
+using Xamarin.Forms;
+
+namespace Galnoro.Mobile.Core
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+
+            // The container must be built here, since OnStart resolves services from it.
+            ServiceRegister.Instance.Build();
+        }
+
+        /// <summary>
+        /// async void: the caller cannot await this or catch exceptions thrown after an await.
+        /// </summary>
+        protected override async void OnStart()
+        {
+            // Started first so crashes in the later startup steps are reported.
+            AppCenter.Start("android={ANDROID_APP_SECRET};ios={IOS_APP_SECRET}",
+                  typeof(Crashes), typeof(Analytics));
+
+            ServiceRegister.Instance.Resolve<IEndpointService>().Initialize();
+
+            await ServiceRegister.Instance.Resolve<INavigationService>().InitializeAsync();
+
+            await ServiceRegister.Instance.Resolve<IAuthService>().RefreshDeviceIdCurrentUser();
+        }
+
+        protected override void OnSleep()
+        {
+        }
+
+        protected override void OnResume()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Galnoro.Mobile.Core.Services
+{
+    public interface IAppleLoginService
+    {
+        bool IsEnabled { get; }
+
+        /// <summary>
+        /// OnError defaults to null, so callers need not pass a handler.
+        /// </summary>
+        Task<string> SignInAsync(Action<string> OnError = null);
+    }
+}
