@@ -11,10 +11,21 @@ namespace Galnoro.Mobile.Core
     {
         public App()
         {
+            // Must run first, so the app's XAML is loaded before SetMainPage runs.
             InitializeComponent();
 
             // The container must be built here, since OnStart resolves services from it.
             ServiceRegister.Instance.Build();
+
+            SetMainPage();
+        }
+
+        /// <summary>
+        /// Gives the host a first page to show until OnStart navigates to the real one.
+        /// </summary>
+        private void SetMainPage()
+        {
+            MainPage = new ContentPage();
         }
 
         /// <summary>

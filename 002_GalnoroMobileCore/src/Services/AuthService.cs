@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Galnoro.Mobile.Core.Constants;
 using Galnoro.Mobile.Core.Infraestructure;
-using Galnoro.Mobile.Core.Infraestructure.Config;
 using Galnoro.Mobile.Core.Models;
 
 namespace Galnoro.Mobile.Core.Services

@@ -9,7 +9,7 @@ namespace Galnoro.Mobile.Core.Services {
         /// <summary>
         /// Values are in physical pixels from the main display, not device-independent units.
         /// </summary>
-        public (double width, double height) GetResolution() {
+        public (double, double) GetResolution() {
             var deviceDisplay = DeviceDisplay.MainDisplayInfo;
             return (deviceDisplay.Width, deviceDisplay.Height);
         }

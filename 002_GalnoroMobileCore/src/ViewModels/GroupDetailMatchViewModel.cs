@@ -1,6 +1,5 @@
 using Galnoro.Mobile.Core.Constants;
 using Galnoro.Mobile.Core.Exceptions;
-using Galnoro.Mobile.Core.Extensions;
 using Galnoro.Mobile.Core.Infraestructure;
 using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
@@ -116,7 +115,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             {
                 // Every change runs TeamGoalsUpdated, which may save the bid and reload the
                 // ranking.
-                this.SetValue(ref team1Goals, value, nameof(Team1Goals), onChanged: TeamGoalsUpdated);
+                this.SetValue(ref team1Goals, value, nameof(Team1Goals), triggerEvent: TeamGoalsUpdated);
             }
         }
         public short? Team2Goals
@@ -124,7 +123,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             get => team2Goals;
             set
             {
-                this.SetValue(ref team2Goals, value, nameof(Team2Goals), onChanged: TeamGoalsUpdated);
+                this.SetValue(ref team2Goals, value, nameof(Team2Goals), triggerEvent: TeamGoalsUpdated);
             }
         }
 
@@ -268,7 +267,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                     // A positive Id means the bid already exists on the server, so only the two
                     // scores are patched; otherwise the new Id is kept so later edits patch.
                     if (Bid.Id > 0)
-                        await bidService.PatchAsync(Bid.Id, Bid.Team1Goals.Value, Bid.Team2Goals.Value);
+                        await bidService.PatchAsync(Bid.Id, Bid.Team1Goals.Value, Bid.Team2Goals.Value, null);
                     else
                         Bid.Id = await bidService.PostAsync(Bid);
 

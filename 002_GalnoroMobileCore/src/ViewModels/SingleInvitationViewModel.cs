@@ -14,6 +14,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         private string email;
         private bool isShowingAddButton;
         private bool isInvalid;
+        private Color backColor;
 
         #endregion
 
@@ -42,7 +43,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                 }
                 // The UI is only told to update when the text was cut, so plain typing does not
                 // push the value back into the entry.
-                this.SetValue(ref this.email, value, updateUI: updateEmail);
+                this.SetValue(ref this.email, value, forceChange: updateEmail);
             }
         }
         public bool IsShowingAddButton

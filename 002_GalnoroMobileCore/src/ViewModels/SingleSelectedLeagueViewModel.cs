@@ -12,6 +12,8 @@ namespace Galnoro.Mobile.Core.ViewModels
         #region -- Private properties --
 
         private bool selected;
+        private Color textColor;
+        private Color backColor;
 
         #endregion
 

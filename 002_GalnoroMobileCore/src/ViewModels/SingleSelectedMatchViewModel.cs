@@ -12,6 +12,9 @@ namespace Galnoro.Mobile.Core.ViewModels
         #region -- Private properties --
 
         private bool selected;
+        private Color textColor;
+        private Color backColor;
+        private Color vsColor;
         #endregion
 
         #region -- Public properties --

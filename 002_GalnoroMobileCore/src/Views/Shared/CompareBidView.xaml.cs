@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galnoro.Mobile.Core.Views.Shared
 { 
-    [XamlFilePath("Views/Shared/CompareBidView.xaml")]
     public partial class CompareBidView : ContentPage
     {
         public CompareBidView ()

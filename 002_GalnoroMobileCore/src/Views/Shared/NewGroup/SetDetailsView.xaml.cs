@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Galnoro.Mobile.Core.Infraestructure;
 using Galnoro.Mobile.Core.ViewModels;
-using Galnoro.Mobile.Core.Resx;
 
 namespace Galnoro.Mobile.Core.Views.Shared.NewGroup
 {

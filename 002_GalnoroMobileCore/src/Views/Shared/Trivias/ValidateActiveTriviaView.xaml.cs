@@ -1,3 +1,5 @@
+using Galnoro.Mobile.Core.Infraestructure;
+using Galnoro.Mobile.Core.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,6 +15,8 @@ namespace Galnoro.Mobile.Core.Views.Shared.Trivias
         public ValidateActiveTriviaView()
         {
             InitializeComponent();
+            // IsVisible, StartCommand and LeftTime in the XAML bind to this resolved view model.
+            this.BindingContext = ServiceRegister.Instance.Resolve<ValidateActiveTriviaViewModel>();
         }
     }
 }

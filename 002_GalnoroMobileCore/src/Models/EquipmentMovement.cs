@@ -1,0 +1,9 @@
+namespace Galnoro.Mobile.Core.Models
+{
+    public class EquipmentMovement
+    {
+        public int CatalogItemId { get; set; }
+
+        public int Quantity { get; set; }
+    }
+}

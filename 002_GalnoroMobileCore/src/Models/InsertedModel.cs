@@ -1,0 +1,7 @@
+namespace Galnoro.Mobile.Core.Models
+{
+    public class InsertedModel
+    {
+        public int Id { get; set; }
+    }
+}

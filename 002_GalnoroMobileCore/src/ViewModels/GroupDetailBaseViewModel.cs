@@ -1,0 +1,23 @@
+using Galnoro.Mobile.Core.Models;
+using Galnoro.Mobile.Core.Services;
+
+namespace Galnoro.Mobile.Core.ViewModels
+{
+    /// <summary>
+    /// What every tab of a group's detail shares: the group it shows.
+    /// </summary>
+    public abstract class GroupDetailBaseViewModel : BaseViewModel
+    {
+        private GroupModel group;
+
+        protected GroupDetailBaseViewModel(IConnectionService connectionService) : base(connectionService)
+        {
+        }
+
+        public GroupModel Group
+        {
+            get => group;
+            set => SetValue(ref group, value);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galnoro.Mobile.Core.ViewModels
+{
+    public class GroupDetailTabsViewModel : BaseViewModel
+    {
+        public DetailTabType CurrentTab { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Galnoro.Mobile.Core.ViewModels
+{
+    public class NewGroupViewModel : BaseViewModel
+    {
+    }
+}
