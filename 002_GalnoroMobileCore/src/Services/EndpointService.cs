@@ -13,6 +13,7 @@ namespace Galnoro.Mobile.Core.Services {
         private readonly IRepository repository;
 
         private const string settingHost = "core.endpoint.url";
+        private const string settingSiteCheck = "core.sitecheck.url";
         private const string baseApiUrl = "{0}api/v1/";
 
         private const string defaultHost = "https://game.example/";
@@ -41,6 +42,10 @@ namespace Galnoro.Mobile.Core.Services {
             this.Host = hostname;
             ApiConstants.BaseApiUrl = GetApiUrl();
             ApiConstants.WebsiteUrl = GetWebSiteUrl();
+
+            var siteCheckUrl = settingsService.GetItem(settingSiteCheck);
+            if (!string.IsNullOrEmpty(siteCheckUrl))
+                ApiConstants.SiteCheckUrl = siteCheckUrl;
         }
 
         public string GetApiUrl() {

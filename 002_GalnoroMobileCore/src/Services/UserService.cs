@@ -69,7 +69,7 @@ namespace Galnoro.Mobile.Core.Services
         /// </summary>
         public async Task<IList<SiteRegistrationModel>> GetSiteRegistrations(string email)
         {
-            const string url = "https://sitecheck.example/api/ValidateLogin/";
+            string url = Galnoro.Mobile.Core.Constants.ApiConstants.SiteCheckUrl;
             string uri = url + email;
 
             var defaultSites = new List<SiteRegistrationModel>
