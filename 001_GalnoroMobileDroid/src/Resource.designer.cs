@@ -11,6 +11,27 @@ namespace Galnoro.Mobile.Droid {
 		/// </summary>
 		public partial class Styleable {
 			
+			// The library styleables, filled in by the static constructor.
+			public static int[] ActionBar, ActionBarLayout, ActionMenuItemView, ActionMenuView, ActionMode,
+				ActivityChooserView, AlertDialog, AnimatedStateListDrawableCompat,
+				AnimatedStateListDrawableItem, AnimatedStateListDrawableTransition, AppBarLayout,
+				AppBarLayoutStates, AppBarLayout_Layout, AppCompatImageView, AppCompatSeekBar,
+				AppCompatTextHelper, AppCompatTextView, AppCompatTheme, BottomAppBar, BottomNavigationView,
+				BottomSheetBehavior_Layout, ButtonBarLayout, CardView, Chip, ChipGroup,
+				CollapsingToolbarLayout, CollapsingToolbarLayout_Layout, ColorStateListItem, CompoundButton,
+				com_facebook_like_view, com_facebook_login_view, com_facebook_profile_picture_view,
+				CoordinatorLayout, CoordinatorLayout_Layout, DesignTheme, DrawerArrowToggle, DrawerLayout,
+				FloatingActionButton, FloatingActionButton_Behavior_Layout, FlowLayout, FontFamily,
+				FontFamilyFont, ForegroundLinearLayout, Fragment, FragmentContainerView, GradientColor,
+				GradientColorItem, ItemsViewRendererTheme, LinearLayoutCompat, LinearLayoutCompat_Layout,
+				ListPopupWindow, LoadingImageView, MaterialButton, MaterialCardView, MaterialComponentsTheme,
+				MediaRouteButton, MenuGroup, MenuItem, MenuView, NavigationView, PopupWindow,
+				PopupWindowBackgroundState, ProgressWheel, RecycleListView, RecyclerView,
+				ScrimInsetsFrameLayout, ScrollingViewBehavior_Layout, ScrollViewRendererTheme, SearchView,
+				SignInButton, Snackbar, SnackbarLayout, Spinner, StateListDrawable, StateListDrawableItem,
+				SwitchCompat, TabItem, TabLayout, TextAppearance, TextInputLayout, ThemeEnforcement, Toolbar,
+				View, ViewBackgroundHelper, ViewStubCompat;
+			
 			private Styleable() {
 			}
 			

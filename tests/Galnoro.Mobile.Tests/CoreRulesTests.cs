@@ -11,7 +11,9 @@ using Galnoro.Mobile.Core;
 using Galnoro.Mobile.Core.Constants;
 using Galnoro.Mobile.Core.Exceptions;
 using Galnoro.Mobile.Core.Infraestructure;
+using Galnoro.Mobile.Core.Infraestructure.Interfaces;
 using Galnoro.Mobile.Core.Models;
+using Galnoro.Mobile.Core.Services;
 using Plugin.Settings;
 using Xamarin.Forms;
 using Xunit;
@@ -30,7 +32,7 @@ namespace Galnoro.Mobile.Tests
             var (url, requests) = Listen(_ => (200, "{\"results\":[],\"meta\":{\"hasNextPage\":true}}"));
             var repository = new GenericRepository(SignedIn("abc"));
 
-            var page = await repository.GetAsync<PaginationResponseModel<GroupModel>, GroupFilterModel>(url, new GroupFilterModel { Page = 2, Active = false });
+            var page = await repository.GetAsync<PaginationResponseModel<GroupModel>, GroupFilterModel>(url + "api/v1/groups/", new GroupFilterModel { Page = 2, Active = false });
 
             var request = await requests;
             Assert.True(page.Meta.HasNextPage);
@@ -132,6 +134,23 @@ namespace Galnoro.Mobile.Tests
             Assert.True(ConfigConstants.AnalyticsEnabled);
         }
 
+        [Fact]
+        public async Task EquipmentServiceAsksTheSelectedSiteThroughTheRepository()
+        {
+            var (url, requests) = Listen(_ => (200, "[{\"id\":4,\"name\":\"Balón\"}]"));
+            var service = new EquipmentService(new Core.Infraestructure.AppSettings { ServiceEndpoint = url, ApiVersion = "v2" }, new SelectedSite(), new GenericRepository(SignedIn("abc")));
+
+            var items = await service.GetByEquipments();
+
+            Assert.Equal("Balón", items.Single().Name);
+            Assert.Equal("/v2/site/3/catalogs/EQUIPMENTS/items", (await requests).Url.AbsolutePath);
+        }
+
+        private class SelectedSite : ISecurityService
+        {
+            public int IdSelectedSite => 3;
+        }
+
         private class IsolatedContext : AssemblyLoadContext
         {
             private static readonly string[] isolated = { typeof(App).Assembly.GetName().Name, typeof(Microsoft.AppCenter.AppCenter).Assembly.GetName().Name };
@@ -172,7 +191,7 @@ namespace Galnoro.Mobile.Tests
                 listener.Stop();
                 return context.Request;
             });
-            return (url + "api/v1/groups/", request);
+            return (url, request);
         }
     }
 }

@@ -6,6 +6,9 @@ using Galnoro.Mobile.Droid.Renderer;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 
+[assembly: Xamarin.Forms.ResolutionGroupName("Galnoro")]
+[assembly: Xamarin.Forms.ExportEffect(typeof(Galnoro.Mobile.Droid.Effects.RoundedEffect), "RoundedEffect")]
+
 namespace Galnoro.Mobile.Droid.Effects
 {
     public class RoundedEffect : PlatformEffect

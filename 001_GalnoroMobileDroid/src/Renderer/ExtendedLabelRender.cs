@@ -8,6 +8,8 @@ using Label = Xamarin.Forms.Label;
 using System.ComponentModel;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(ExtendedLabel), typeof(ExtendedLabelRender))]
+
 namespace Galnoro.Mobile.Droid.Renderer
 {
     /// <summary>

@@ -5,6 +5,8 @@ using Xamarin.Facebook.Login;
 using Xamarin.Facebook.Login.Widget;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(FacebookLoginButton), typeof(Galnoro.Mobile.Droid.Renderer.FacebookLoginButtonRenderer))]
+
 namespace Galnoro.Mobile.Droid.Renderer
 {
     /// <summary>

@@ -15,6 +15,8 @@ using Xamarin.Forms.Platform.Android;
 
 using Color = Android.Graphics.Color;
 
+[assembly: ExportRenderer(typeof(RoundedEntry), typeof(Galnoro.Mobile.Droid.Renderer.RoundedEntryRenderer))]
+
 namespace Galnoro.Mobile.Droid.Renderer
 {
     public class RoundedEntryRenderer : EntryRenderer

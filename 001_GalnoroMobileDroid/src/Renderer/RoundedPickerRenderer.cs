@@ -3,6 +3,8 @@ using Galnoro.Mobile.Core.Controls;
 using Galnoro.Mobile.Droid.Renderer;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoundedPicker), typeof(RoundedPickerRenderer))]
+
 namespace Galnoro.Mobile.Droid.Renderer
 {
     public class RoundedPickerRenderer : PickerRenderer

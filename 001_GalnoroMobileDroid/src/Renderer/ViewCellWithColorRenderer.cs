@@ -4,6 +4,8 @@ using Android.Views;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Galnoro.Mobile.Core.Controls.ViewCellWithColor), typeof(Galnoro.Mobile.Droid.Renderer.ViewCellWithColorRenderer))]
+
 namespace Galnoro.Mobile.Droid.Renderer
 {
     public class ViewCellWithColorRenderer : ViewCellRenderer

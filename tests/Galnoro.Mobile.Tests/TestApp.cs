@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using Galnoro.Launcher;
+using Galnoro.Stubs.GameServer;
+using Microsoft.AspNetCore.Builder;
+using Plugin.Settings;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Galnoro.Mobile.Tests
+{
+    /// <summary>
+    /// The game-server stand-in on a free loopback port and the app started on the phone
+    /// stand-in, pointed at it, as the launcher does.
+    /// </summary>
+    public sealed class TestApp : IDisposable
+    {
+        public const string Password = "Clave123";
+
+        private readonly WebApplication server;
+        private readonly Phone phone = new Phone();
+
+        private TestApp(string url)
+        {
+            Url = url;
+            server = GameServerHost.Start(url);
+        }
+
+        public string Url { get; }
+
+        /// <summary>
+        /// signedInAs stores that seed account's token and user, as a finished sign-in does.
+        /// </summary>
+        public static TestApp Start(string signedInAs = null, bool seenHelp = true, params string[] settings)
+        {
+            var app = new TestApp($"http://127.0.0.1:{FreePort()}/");
+            CrossSettings.Current.Clear();
+            var seeded = new List<string>
+            {
+                $"core.endpoint.url={app.Url}",
+                $"core.sitecheck.url={app.Url}api/ValidateLogin/",
+                $"core.login.seenhelp={seenHelp}"
+            };
+            if (signedInAs != null)
+            {
+                using var client = new HttpClient();
+                var token = client.PostAsync(app.Url + "api/v1/auth/", new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    ["username"] = signedInAs,
+                    ["password"] = Password,
+                    ["grant_type"] = "password"
+                })).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+                var accessToken = Newtonsoft.Json.Linq.JObject.Parse(token)["access_token"].ToString();
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+                seeded.Add("core.session.token=" + token);
+                seeded.Add("core.session.user=" + client.GetStringAsync(app.Url + "api/v1/auth/current").Result);
+            }
+            seeded.AddRange(settings);
+            app.phone.Start(seeded.ToArray());
+            return app;
+        }
+
+        public string Screen => phone.Screen();
+
+        public string Do(string command) => phone.Do(command);
+
+        public void Dispose()
+        {
+            phone.Dispose();
+            server.DisposeAsync().AsTask().Wait();
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
