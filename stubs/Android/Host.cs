@@ -65,8 +65,10 @@ namespace Galnoro.Stubs.Android
             return Activity;
         }
 
-        /// <summary>FCM delivers a message whose notification body is the text.</summary>
-        public static void Push(string body) => Looper.MainLooper.Post(() => MessagingService()?.OnMessageReceived(new RemoteMessage(body)));
+        /// <summary>FCM delivers a message whose notification body is the text, or (body null) one
+        /// with data only.</summary>
+        public static void Push(string body, IDictionary<string, string> data = null) =>
+            Looper.MainLooper.Post(() => MessagingService()?.OnMessageReceived(new RemoteMessage(body, data)));
 
         internal static void OpenUri(Uri uri)
         {

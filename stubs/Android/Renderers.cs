@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Views;
@@ -17,6 +18,7 @@ using AView = Android.Views.View;
 [assembly: ExportRenderer(typeof(Picker), typeof(PickerRenderer))]
 [assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(ButtonRenderer))]
 [assembly: ExportRenderer(typeof(WebView), typeof(WebViewRenderer))]
+[assembly: ExportRenderer(typeof(ListView), typeof(ListViewRenderer))]
 [assembly: ExportCell(typeof(Cell), typeof(CellRenderer))]
 [assembly: ExportCell(typeof(ViewCell), typeof(ViewCellRenderer))]
 
@@ -206,6 +208,39 @@ namespace Xamarin.Forms.Platform.Android
                 result = WebNavigationResult.Failure;
             }
             controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url, result));
+        }
+    }
+
+    /// <summary>The list: a tapped row shows as selected, which its cell hears as an "IsSelected"
+    /// property change (what the app's cell renderers react to).</summary>
+    public class ListViewRenderer : VisualElementRenderer<ListView>
+    {
+        private static readonly MethodInfo onPropertyChanged = typeof(BindableObject).GetMethod("OnPropertyChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        public ListViewRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ListView> e)
+        {
+            if (e.OldElement != null)
+                e.OldElement.ItemTapped -= OnItemTapped;
+            e.NewElement.ItemTapped += OnItemTapped;
+        }
+
+        private void OnItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            if (Element.SelectionMode == ListViewSelectionMode.None)
+                return;
+            var cell = ((ITemplatedItemsView<Cell>)Element).TemplatedItems[e.ItemIndex];
+            onPropertyChanged.Invoke(cell, new object[] { "IsSelected" });
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+                Element.ItemTapped -= OnItemTapped;
+            base.Dispose(disposing);
         }
     }
 

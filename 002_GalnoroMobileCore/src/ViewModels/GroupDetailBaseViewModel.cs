@@ -8,16 +8,22 @@ namespace Galnoro.Mobile.Core.ViewModels
     /// </summary>
     public abstract class GroupDetailBaseViewModel : BaseViewModel
     {
+        #region Fields
         private GroupModel group;
+        #endregion
 
+        #region Constructors
         protected GroupDetailBaseViewModel(IConnectionService connectionService) : base(connectionService)
         {
         }
+        #endregion
 
+        #region Properties
         public GroupModel Group
         {
             get => group;
             set => SetValue(ref group, value);
         }
+        #endregion
     }
 }

@@ -34,14 +34,16 @@ namespace Galnoro.Mobile.Core.ViewModels
         public GroupModel Group { get; set; } = new GroupModel();
         public ICommand ShowHelpTimeBidsBeforeStartingCommand => new Command(ShowHelpTimeBidsBeforeStarting);
         public ICommand ShowHelpPodiumDateCommand => new Command(ShowHelpPodiumDate);
+        public ICommand ShowRewardDescriptionCommand => new Command<string>(ShowRewardDescription);
 
         private string name;
         private string description;
         private bool? showBidsBeforeStarting;
         /// <summary>
-        /// Lower bound for bid lead time; InitializeAsync raises any smaller stored value to 15.
+        /// Lower bound for bid lead time is 15: InitializeAsync raises any smaller stored value to 15.
+        /// Starting at 0 lets that first assignment register the field's save timer.
         /// </summary>
-        private int minutesBeforeSavingBid = 15;
+        private int minutesBeforeSavingBid;
         private bool isShowingRewardsDate;
         private decimal ammountPrize;
         private decimal ammountByPlayer;
@@ -266,8 +268,10 @@ namespace Galnoro.Mobile.Core.ViewModels
                     IsEnabled = CanEditRewards,
                     TextEnabled = CanEditRewards && currectPoint != null
                 };
-                // Adding a row does not fill SelectedRewards; that list is filled by
-                // RewardChanged.
+                // SelectedRewards starts with the group's current points, so RewardChanged replaces
+                // or removes them.
+                if (currectPoint != null)
+                    SelectedRewards.Add(currectPoint);
                 Rewards.Add(singleReward);
             }
 
@@ -328,6 +332,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                 }
                 catch (GalnoroException ex)
                 {
+                    dialogService.HideLoading();
                     await dialogService.ShowDialogBadArgument(ex, "No fue posible actualizar los puntos del grupo");
                 }
 
@@ -386,6 +391,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             }
             catch (GalnoroException ex)
             {
+                dialogService.HideLoading();
                 // For this server error code the server's own message is shown. ApiError must not
                 // be null.
                 if (ex.ApiError.Code.Equals("MaxLimitChangesRewardsDate"))
@@ -410,6 +416,11 @@ namespace Galnoro.Mobile.Core.ViewModels
         {
             await dialogService.ShowDialog(
                 "Fecha límite para que los usuarios ingresen el podium y/o premios de jugadores. (ej: Goleador, Asistente)");
+        }
+
+        private async void ShowRewardDescription(string description)
+        {
+            await dialogService.ShowDialog(description, "Ayuda");
         }
 
         /// <summary>

@@ -71,8 +71,8 @@ namespace Galnoro.Mobile.Core.ViewModels
             // A blank description is shown as "-".
             Description = !string.IsNullOrWhiteSpace(Group.Description) ? Group.Description : "-";
             IsShowingRewardsDate = CanShowRewardsDate();
-            // Shows the stored value with default ToString and no local-time conversion.
-            RewardsDate = Group.RewardsClosingDate.ToString();
+            // The stored value is UTC; it is shown in local time.
+            RewardsDate = Group.RewardsClosingDate.ToLocalTime().ToString();
             MinutesBeforeSavingBid = Group.MinutesBeforeSavingBid;
             // LoadPoints and the property assignments run synchronously; only the base
             // initialization is awaited.

@@ -4,6 +4,7 @@ using Galnoro.Mobile.Core.Infraestructure;
 using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
 using Galnoro.Mobile.Core.Services.Extensions;
+using Galnoro.Mobile.Core.Views.Shared;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -28,6 +29,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         private readonly IWorkContext workContext;
         private readonly IDialogService dialogService;
         private readonly IGroupService groupService;
+        private readonly INavigationService navigationService;
         /// <summary>
         /// Stays false until LoadBid has copied the stored scores into Team1Goals/Team2Goals, so
         /// those initial assignments do not trigger a save.
@@ -60,7 +62,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         #region Constructors
         
         public GroupDetailMatchViewModel(IConnectionService connectionService, ILeagueService leagueService, IBidService bidService, IWorkContext workContext,
-            IDialogService dialogService, IGroupService groupService)
+            IDialogService dialogService, IGroupService groupService, INavigationService navigationService)
             : base(connectionService)
         {
             this.leagueService = leagueService;
@@ -68,6 +70,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             this.workContext = workContext;
             this.dialogService = dialogService;
             this.groupService = groupService;
+            this.navigationService = navigationService;
         }
 
         #endregion Constructors
@@ -131,6 +134,8 @@ namespace Galnoro.Mobile.Core.ViewModels
         /// Each read builds a new Command instance.
         /// </summary>
         public ICommand NextPageCommand { get => new Command(NextPage); }
+
+        public ICommand ShowDetailCommand => new Command<GroupUserModel>(ShowDetail);
 
         public GroupUserFilterModel FilterUsers { get; set; }
 
@@ -230,8 +235,8 @@ namespace Galnoro.Mobile.Core.ViewModels
             if (bidLoaded)
             {
                 // Nothing is saved until both scores are entered; clearing one score leaves the
-                // stored bid unchanged.
-                if (Team1Goals.HasValue && Team2Goals.HasValue)
+                // stored bid unchanged. The scores LoadBid copied equal the bid's and are no edit.
+                if (Team1Goals.HasValue && Team2Goals.HasValue && (Team1Goals != Bid.Team1Goals || Team2Goals != Bid.Team2Goals))
                 {
                     Bid.Team1Goals = Team1Goals.Value;
                     Bid.Team2Goals = Team2Goals.Value;
@@ -249,6 +254,11 @@ namespace Galnoro.Mobile.Core.ViewModels
             FilterUsers.Page++;
 
             await LoadUsers();
+        }
+
+        private async void ShowDetail(GroupUserModel groupUser)
+        {
+            await navigationService.NavigateToModalAsync<PointsDetailsView>((Group, groupUser));
         }
 
         private async Task SaveBid()

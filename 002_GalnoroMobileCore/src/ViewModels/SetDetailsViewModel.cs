@@ -81,10 +81,6 @@ namespace Galnoro.Mobile.Core.ViewModels
             set
             {
                 SetValue(ref isShowingRewardsDate, value);
-                // This writes ShowBidsBeforeStarting, not a rewards-date flag, so setting
-                // IsShowingRewardsDate overwrites the bids option set just before in
-                // InitializeAsync.
-                Group.ShowBidsBeforeStarting = value;
             }
         }
 

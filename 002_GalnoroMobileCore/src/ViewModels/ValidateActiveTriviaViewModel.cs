@@ -136,7 +136,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         private void SetLeftTime(double seconds)
         {
             var leftTimeSpan = TimeSpan.FromSeconds(seconds);
-            LeftTime = $"{leftTimeSpan.TotalHours:00}:{leftTimeSpan.Minutes:00}:{leftTimeSpan.Seconds:00}";
+            LeftTime = $"{(int)leftTimeSpan.TotalHours:00}:{leftTimeSpan.Minutes:00}:{leftTimeSpan.Seconds:00}";
         }
     }
 }

@@ -123,11 +123,12 @@ namespace Galnoro.Launcher
             return value;
         }
 
-        /// <summary>Waits until the main thread has been idle for a while with no HTTP call open.</summary>
+        /// <summary>Waits until the main thread has been idle for a while with no HTTP call open and
+        /// no background work still queued (e.g. an SDK callback sent off the main thread).</summary>
         private void Settle()
         {
             var deadline = Environment.TickCount64 + TimeoutMilliseconds;
-            while (Environment.TickCount64 < deadline && (looper.IdleMilliseconds < QuietMilliseconds || http.Open > 0))
+            while (Environment.TickCount64 < deadline && (looper.IdleMilliseconds < QuietMilliseconds || http.Open > 0 || ThreadPool.PendingWorkItemCount > 0))
                 Thread.Sleep(20);
         }
 
