@@ -172,6 +172,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (!Forms.IsInitialized)
                 throw new InvalidOperationException("Call Forms.Init (Activity, Bundle) before this");
+            // As on Android, the app must hand over a first page to show.
+            if (application.MainPage == null)
+                throw new InvalidOperationException("MainPage of the application is null");
             Application.Current = application;
             this.application = application;
             platform = new Platform(this);

@@ -159,8 +159,11 @@ namespace Galnoro.Launcher
             switch (verb)
             {
                 case "tap":
-                    var target = screen.Taps.FirstOrDefault(t => string.Equals(t.Text, argument, StringComparison.OrdinalIgnoreCase)).View
-                        ?? screen.Taps.FirstOrDefault(t => t.Text?.Contains(argument, StringComparison.OrdinalIgnoreCase) == true).View
+                    // "tap TEXT #N" takes the N-th of several with that text.
+                    var nth = System.Text.RegularExpressions.Regex.Match(argument, @"^(.+) #(\d+)$");
+                    var (wanted, skip) = nth.Success ? (nth.Groups[1].Value, int.Parse(nth.Groups[2].Value) - 1) : (argument, 0);
+                    var target = screen.Taps.Where(t => string.Equals(t.Text, wanted, StringComparison.OrdinalIgnoreCase)).Skip(skip).FirstOrDefault().View
+                        ?? screen.Taps.Where(t => t.Text?.Contains(wanted, StringComparison.OrdinalIgnoreCase) == true).Skip(skip).FirstOrDefault().View
                         ?? throw new NotOnScreenException($"nothing to tap: {argument}");
                     return Tap(target);
                 case "type":
@@ -282,8 +285,10 @@ namespace Galnoro.Launcher
                     Add(output, LabelText(label));
                     return;
                 case Button button:
-                    screen.Taps.Add((button.Text, button));
-                    output.Add($"({button.Text}){Off(button)}");
+                    // A button with only an image shows, and is tapped, by the image's name.
+                    var buttonText = string.IsNullOrEmpty(button.Text) && button.ImageSource != null ? ImageName(button.ImageSource) : button.Text;
+                    screen.Taps.Add((buttonText, button));
+                    output.Add($"({buttonText}){Off(button)}");
                     return;
                 case ImageButton imageButton:
                     screen.Taps.Add((ImageName(imageButton.Source), imageButton));
