@@ -90,36 +90,27 @@ namespace Android.App
 
     public sealed class PendingIntent : Java.Lang.Object
     {
-        private PendingIntent(Intent intent, int requestCode, PendingIntentFlags flags)
+        private PendingIntent(Intent intent)
         {
             Intent = intent;
-            RequestCode = requestCode;
-            Flags = flags;
         }
 
         public Intent Intent { get; }
-        public int RequestCode { get; }
-        public PendingIntentFlags Flags { get; }
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent(intent, requestCode, flags);
+            new PendingIntent(intent);
     }
 
     public class Notification : Java.Lang.Object
     {
         public string ContentTitle { get; internal set; }
         public string ContentText { get; internal set; }
-        public int SmallIcon { get; internal set; }
-        public int Color { get; internal set; }
         public string ChannelId { get; internal set; }
-        public bool AutoCancel { get; internal set; }
-        public bool ShowWhen { get; internal set; }
         public PendingIntent ContentIntent { get; internal set; }
     }
 
     public enum NotificationImportance
     {
-        Default = 3,
         High = 4,
     }
 
@@ -128,13 +119,9 @@ namespace Android.App
         public NotificationChannel(string id, string name, NotificationImportance importance)
         {
             Id = id;
-            Name = name;
-            Importance = importance;
         }
 
         public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
     }
 
     /// <summary>The phone's one notification manager; its notifications are what the shade shows.</summary>
@@ -200,10 +187,10 @@ namespace AndroidX.Core.App
 
             public Builder SetContentTitle(string title) => Set(() => notification.ContentTitle = title);
             public Builder SetContentText(string text) => Set(() => notification.ContentText = text);
-            public Builder SetSmallIcon(int icon) => Set(() => notification.SmallIcon = icon);
-            public Builder SetColor(int argb) => Set(() => notification.Color = argb);
-            public Builder SetAutoCancel(bool autoCancel) => Set(() => notification.AutoCancel = autoCancel);
-            public Builder SetShowWhen(bool showWhen) => Set(() => notification.ShowWhen = showWhen);
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetColor(int argb) => this;
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetShowWhen(bool showWhen) => this;
             public Builder SetContentIntent(Android.App.PendingIntent intent) => Set(() => notification.ContentIntent = intent);
             public Builder SetChannelId(string channelId) => Set(() => notification.ChannelId = channelId);
 

@@ -38,16 +38,10 @@ namespace Android.Content
 
         public Type Component { get; }
 
-        public ActivityFlags Flags { get; private set; }
-
         /// <summary>Host: the activity this intent starts, giving back its result code and data.</summary>
         internal Func<(Result, Intent)> Target { get; set; }
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this;
 
         public Intent PutExtra(string name, string value)
         {
@@ -82,7 +76,6 @@ namespace Android.Content.Res
             WidthPixels = 1080,
             HeightPixels = 1920,
             Density = 2.625f,
-            ScaledDensity = 2.625f,
         };
 
         public Color GetColor(int id)

@@ -92,9 +92,9 @@ namespace Xamarin.Facebook.Login.Widget
 
         public LoginBehavior LoginBehavior { get; set; }
 
-        public IReadOnlyList<string> Permissions { get; private set; } = new string[0];
-
-        public void SetReadPermissions(params string[] permissions) => Permissions = permissions;
+        public void SetReadPermissions(params string[] permissions)
+        {
+        }
 
         public void RegisterCallback(ICallbackManager callbackManager, IFacebookCallback callback) =>
             ((CallbackManager)callbackManager).Register(LoginRequestCode, (resultCode, data) =>

@@ -50,7 +50,6 @@ namespace WindowsAzure.Messaging
     {
         public string PNSHandle { get; internal set; }
         public string TemplateName { get; internal set; }
-        public string Template { get; internal set; }
         public IReadOnlyList<string> Tags { get; internal set; }
     }
 
@@ -82,7 +81,7 @@ namespace WindowsAzure.Messaging
             Add(new Registration { PNSHandle = pnsHandle, Tags = tags });
 
         public Registration RegisterTemplate(string pnsHandle, string templateName, string template, params string[] tags) =>
-            Add(new Registration { PNSHandle = pnsHandle, TemplateName = templateName, Template = template, Tags = tags });
+            Add(new Registration { PNSHandle = pnsHandle, TemplateName = templateName, Tags = tags });
 
         private static Registration Add(Registration registration)
         {

@@ -1,7 +1,6 @@
 // Stands in for Xamarin.Forms.Platform.Android's start: Forms.Init with the platform services,
 // FormsAppCompatActivity, the export attributes and the extension helpers the renderers use.
 using System;
-using System.Linq;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;

@@ -3,7 +3,6 @@
 using Android.Content;
 using Android.OS;
 using Android.Gms.Auth.Api.SignIn;
-using Android.Gms.Common;
 using Android.Gms.Common.Apis;
 using Galnoro.Stubs.Android;
 

@@ -65,18 +65,18 @@ namespace Android.Graphics.Drawables
     public enum ShapeType
     {
         Rectangle = 0,
-        Oval = 1,
     }
 
     public class GradientDrawable : Drawable
     {
-        public ShapeType Shape { get; private set; }
         public Color Color { get; private set; }
         public int StrokeWidth { get; private set; }
         public Color StrokeColor { get; private set; }
         public float CornerRadius { get; private set; }
 
-        public void SetShape(ShapeType shape) => Shape = shape;
+        public void SetShape(ShapeType shape)
+        {
+        }
 
         public void SetColor(Color color) => Color = color;
 

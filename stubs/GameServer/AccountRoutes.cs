@@ -1,5 +1,6 @@
 // Stands in for the game's REST server (sign-in, accounts) and the site-check service.
 using Galnoro.Mobile.Core.Models;
+using Galnoro.Mobile.Core.Services.Extensions;
 using static Galnoro.Stubs.GameServer.GameServerHost;
 
 namespace Galnoro.Stubs.GameServer
@@ -9,7 +10,7 @@ namespace Galnoro.Stubs.GameServer
         /// <summary>
         /// The sign-in SDK stand-ins hand tokens of the form "NETWORK-token:EMAIL".
         /// </summary>
-        private static readonly string[] networks = { "facebook", "google", "apple" };
+        private static readonly string[] networks = { "facebook", "google" };
 
         public static void Map(WebApplication app, GameState state)
         {
@@ -18,7 +19,7 @@ namespace Galnoro.Stubs.GameServer
             {
                 var root = $"{context.Request.Scheme}://{context.Request.Host}/";
                 var sites = state.UserByEmail(email)?.Sites ?? new List<string>();
-                return Json(sites.Select(s => new SiteRegistrationModel { Url = root + s, IsDefault = s.Length == 0 }).ToList());
+                return Json(sites.Select(s => new SiteRegistrationModel { Url = root + s }).ToList());
             });
 
             var api = app.MapGroup("api/v1");
@@ -53,7 +54,7 @@ namespace Galnoro.Stubs.GameServer
 
                 var accessToken = Guid.NewGuid().ToString("N");
                 state.Tokens[accessToken] = user.Id;
-                return Json(new TokenModel { AccessToken = accessToken, TokenType = "bearer", ExpiresIn = 86400 });
+                return Json(new TokenModel { AccessToken = accessToken });
             });
 
             api.MapGet("auth/current", (HttpContext context) => Json(state.ToModel(Me(context))));
@@ -65,7 +66,7 @@ namespace Galnoro.Stubs.GameServer
                 {
                     throw ApiException.Bad("Debes ingresar tu nombre");
                 }
-                if (string.IsNullOrWhiteSpace(model.Email) || !model.Email.Contains('@'))
+                if (!model.Email.IsValidEmail())
                 {
                     throw ApiException.Bad("Debes ingresar un correo válido");
                 }
@@ -104,18 +105,11 @@ namespace Galnoro.Stubs.GameServer
                 var user = Me(context).Id == id ? Me(context) : throw ApiException.Forbidden("Solo puedes modificar tu propio usuario");
                 foreach (var operation in await Body<JsonPatchProperty[]>(context))
                 {
-                    var device = operation.Op == JsonOption.remove ? null : Value<Guid?>(operation.Value);
-                    switch (operation.Path?.Trim('/').ToLowerInvariant())
+                    if (operation.Path?.Trim('/').ToLowerInvariant() != "deviceid")
                     {
-                        case "deviceid":
-                            user.DeviceId = device;
-                            break;
-                        case "iosdeviceid":
-                            user.IosDeviceId = device;
-                            break;
-                        default:
-                            throw ApiException.Bad($"No se puede modificar {operation.Path}");
+                        throw ApiException.Bad($"No se puede modificar {operation.Path}");
                     }
+                    user.DeviceId = operation.Op == JsonOption.remove ? null : Value<Guid?>(operation.Value);
                 }
                 return Results.NoContent();
             });

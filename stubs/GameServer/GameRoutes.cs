@@ -98,8 +98,7 @@ namespace Galnoro.Stubs.GameServer
             {
                 var filter = Query<LeagueFilterModel>(context);
                 var leagues = state.Leagues.Where(l => filter.Active == null || l.Active == filter.Active);
-                leagues = filter.OrderBy == nameof(LeagueModel.Name) ? leagues.OrderBy(l => l.Name) : leagues.OrderBy(l => l.DisplayOrder);
-                return Json(GameState.Page(leagues, 0, filter.PageSize));
+                return Json(GameState.Page(leagues.OrderBy(l => l.DisplayOrder), 0, filter.PageSize));
             });
 
             api.MapGet("matches", (HttpContext context) =>
@@ -110,12 +109,7 @@ namespace Galnoro.Stubs.GameServer
                     && (filter.FromStartingDate == null || m.StartingDate >= Utc(filter.FromStartingDate.Value))
                     && (string.IsNullOrWhiteSpace(filter.TeamName) || new[] { state.Team(m.Team1Id), state.Team(m.Team2Id) }
                         .Any(t => t != null && (Contains(t.Name, filter.TeamName) || Contains(t.ShortName, filter.TeamName)))));
-                matches = filter.OrderByEnum switch
-                {
-                    OrderByLeagueMatch.Date => matches.OrderBy(m => m.StartingDate),
-                    OrderByLeagueMatch.ClosingDateDesc => matches.OrderByDescending(m => m.StartingDate),
-                    _ => matches.OrderBy(m => m.Phase).ThenBy(m => m.Group).ThenBy(m => m.StartingDate)
-                };
+                matches = matches.OrderBy(m => m.Phase).ThenBy(m => m.Group).ThenBy(m => m.StartingDate);
                 return Json(GameState.Page(matches.Select(state.ToModel), filter.Page, filter.PageSize));
             });
 
@@ -134,16 +128,8 @@ namespace Galnoro.Stubs.GameServer
             {
                 var filter = Query<TeamPlayerFilterModel>(context);
                 var teams = (filter.LeagueId == null ? state.Teams : state.TeamsOf(filter.LeagueId.Value)).Select(t => t.Id).ToHashSet();
-                var players = state.Players.Where(p => teams.Contains(p.TeamId) && (string.IsNullOrWhiteSpace(filter.Name) || Contains(p.Name, filter.Name)));
-                players = filter.OrderByEnum switch
-                {
-                    OrderByPlayers.Goals => players.OrderByDescending(p => p.Goals),
-                    OrderByPlayers.Assists => players.OrderByDescending(p => p.Assists),
-                    OrderByPlayers.RedCards => players.OrderByDescending(p => p.RedCards),
-                    OrderByPlayers.YellowCards => players.OrderByDescending(p => p.YellowCards),
-                    OrderByPlayers.MinutesPlayed => players.OrderByDescending(p => p.MinutesPlayed),
-                    _ => players.OrderBy(p => p.Name)
-                };
+                var players = state.Players.Where(p => teams.Contains(p.TeamId) && (string.IsNullOrWhiteSpace(filter.Name) || Contains(p.Name, filter.Name)))
+                    .OrderBy(p => p.Name);
                 var models = players.Select(p => new TeamPlayerModel { Id = p.Id, Player = new BaseNamedModel { Id = p.Id, Name = p.Name } });
                 return Json(GameState.Page(models, filter.Page, filter.PageSize));
             });

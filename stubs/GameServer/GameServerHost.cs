@@ -9,25 +9,25 @@ namespace Galnoro.Stubs.GameServer
 {
     public static class GameServerHost
     {
-        public static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
+        private static readonly JsonSerializerSettings jsonSettings = new JsonSerializerSettings
         {
             ContractResolver = new CamelCasePropertyNamesContractResolver(),
             NullValueHandling = NullValueHandling.Ignore
         };
 
-        private static readonly JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
+        private static readonly JsonSerializer serializer = JsonSerializer.Create(jsonSettings);
 
         /// <summary>
         /// Starts a server with fresh seed state on the given URL (e.g. "http://127.0.0.1:5080"); dispose it to stop.
         /// </summary>
-        public static WebApplication Start(string url, string seedPath = null)
+        public static WebApplication Start(string url)
         {
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.WebHost.UseUrls(url);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             var app = builder.Build();
 
-            var state = GameState.Load(seedPath ?? Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "seed.json"));
+            var state = GameState.Load(Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "seed.json"));
 
             // The other seed sites are this same server under a path of their own.
             foreach (var site in state.Users.SelectMany(u => u.Sites).Where(s => s.Trim('/').Length > 0).Distinct())
@@ -97,19 +97,19 @@ namespace Galnoro.Stubs.GameServer
         public static User Me(HttpContext context) => (User)context.Items[nameof(User)];
 
         public static IResult Json(object value, int status = 200)
-            => Results.Content(JsonConvert.SerializeObject(value, JsonSettings), "application/json", Encoding.UTF8, status);
+            => Results.Content(JsonConvert.SerializeObject(value, jsonSettings), "application/json", Encoding.UTF8, status);
 
         private static Task Write(HttpContext context, int status, object value)
         {
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json; charset=utf-8";
-            return context.Response.WriteAsync(JsonConvert.SerializeObject(value, JsonSettings));
+            return context.Response.WriteAsync(JsonConvert.SerializeObject(value, jsonSettings));
         }
 
         public static async Task<T> Body<T>(HttpContext context)
         {
             using var reader = new StreamReader(context.Request.Body);
-            return JsonConvert.DeserializeObject<T>(await reader.ReadToEndAsync(), JsonSettings)
+            return JsonConvert.DeserializeObject<T>(await reader.ReadToEndAsync(), jsonSettings)
                 ?? throw ApiException.Bad("La solicitud no tiene contenido");
         }
 

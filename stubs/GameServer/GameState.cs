@@ -1,5 +1,6 @@
 // Stands in for the game's REST server: the seed data and the in-memory state that it answers from.
 using Galnoro.Mobile.Core.Models;
+using Galnoro.Mobile.Core.Services.Extensions;
 using Newtonsoft.Json;
 
 namespace Galnoro.Stubs.GameServer
@@ -33,7 +34,6 @@ namespace Galnoro.Stubs.GameServer
         public string Email { get; set; }
         public string Password { get; set; }
         public Guid? DeviceId { get; set; }
-        public Guid? IosDeviceId { get; set; }
         /// <summary>
         /// Paths of the sites the account is registered on, relative to this server ("" is its root).
         /// </summary>
@@ -62,11 +62,6 @@ namespace Galnoro.Stubs.GameServer
         public int Id { get; set; }
         public string Name { get; set; }
         public int TeamId { get; set; }
-        public int Goals { get; set; }
-        public int Assists { get; set; }
-        public int RedCards { get; set; }
-        public int YellowCards { get; set; }
-        public int MinutesPlayed { get; set; }
     }
 
     public class Member
@@ -143,7 +138,6 @@ namespace Galnoro.Stubs.GameServer
     {
         public const int MaxRewardsDateChanges = 3;
 
-        public DateTime Start { get; set; }
         public List<User> Users { get; set; }
         public List<LeagueModel> Leagues { get; set; }
         public List<TeamModel> Teams { get; set; }
@@ -166,10 +160,10 @@ namespace Galnoro.Stubs.GameServer
         public static GameState Load(string seedPath)
         {
             var state = JsonConvert.DeserializeObject<GameState>(File.ReadAllText(seedPath));
-            state.Start = Now;
+            var start = Now;
             foreach (var match in state.Matches)
             {
-                match.StartingDate = state.Start.AddHours(match.StartsInHours);
+                match.StartingDate = start.AddHours(match.StartsInHours);
             }
             foreach (var league in state.Leagues)
             {
@@ -179,13 +173,13 @@ namespace Galnoro.Stubs.GameServer
             }
             foreach (var group in state.Groups)
             {
-                group.StartingDate = state.StartingDateOf(group, state.Start.AddDays(group.CreatedInDays));
-                group.RewardsClosingDate = state.Start.AddHours(group.RewardsClosesInHours);
+                group.StartingDate = state.StartingDateOf(group, start.AddDays(group.CreatedInDays));
+                group.RewardsClosingDate = start.AddHours(group.RewardsClosesInHours);
             }
             foreach (var trivia in state.Trivias)
             {
-                trivia.StartingDate = state.Start.AddMinutes(trivia.StartsInMinutes);
-                trivia.ClosingDate = state.Start.AddMinutes(trivia.EndsInMinutes);
+                trivia.StartingDate = start.AddMinutes(trivia.StartsInMinutes);
+                trivia.ClosingDate = start.AddMinutes(trivia.EndsInMinutes);
             }
             return state;
         }
@@ -320,7 +314,7 @@ namespace Galnoro.Stubs.GameServer
         /// </summary>
         public int Invite(Group group, string email)
         {
-            if (string.IsNullOrWhiteSpace(email) || !email.Contains('@'))
+            if (!email.IsValidEmail())
             {
                 throw ApiException.Bad($"El correo {email} no es válido");
             }
@@ -351,7 +345,7 @@ namespace Galnoro.Stubs.GameServer
             return new PaginationResponseModel<T>
             {
                 Results = all.Skip(page * size).Take(size).ToList(),
-                Meta = new PaginationMetaModel { Page = page, PageSize = size, TotalCount = all.Count, HasNextPage = (page + 1) * size < all.Count }
+                Meta = new PaginationMetaModel { HasNextPage = (page + 1) * size < all.Count }
             };
         }
 
@@ -416,9 +410,9 @@ namespace Galnoro.Stubs.GameServer
         }
 
         /// <summary>
-        /// A member with points, position, their bid in a one-match group, the player picks and, if asked, the team picks.
+        /// A member with points, position, their bid in a one-match group and their picks.
         /// </summary>
-        public GroupUserModel ToModel(Group group, Rank rank, User viewer, bool includeTeams)
+        public GroupUserModel ToModel(Group group, Rank rank, User viewer)
         {
             var member = rank.Member;
             var bid = Bids.FirstOrDefault(b => b.GroupId == group.Id && b.UserId == member.UserId && b.MatchId == group.MatchId);
@@ -433,10 +427,10 @@ namespace Galnoro.Stubs.GameServer
                 Assistant = PlayerName(member.AssistantId),
                 BestPlayer = PlayerName(member.BestPlayerId),
                 BestGoalKeeper = PlayerName(member.BestGoalKeeperId),
-                ChampionTeam = includeTeams ? Team(member.ChampionTeamId) : null,
-                SecondTeam = includeTeams ? Team(member.SecondTeamId) : null,
-                ThirdTeam = includeTeams ? Team(member.ThirdTeamId) : null,
-                LessGoalsConcededTeam = includeTeams ? Team(member.LessGoalsConcededTeamId) : null
+                ChampionTeam = Team(member.ChampionTeamId),
+                SecondTeam = Team(member.SecondTeamId),
+                ThirdTeam = Team(member.ThirdTeamId),
+                LessGoalsConcededTeam = Team(member.LessGoalsConcededTeamId)
             };
         }
 

@@ -64,7 +64,7 @@ namespace Galnoro.Stubs.GameServer
                 {
                     context.Response.Headers[CustomHeaders.LastMatchUpdated] = lastMatch.StartingDate.ToString("yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                 }
-                return Json(GameState.Page(ranking.Select(r => state.ToModel(group, r, Me(context), true)), filter.Page, filter.PageSize));
+                return Json(GameState.Page(ranking.Select(r => state.ToModel(group, r, Me(context))), filter.Page, filter.PageSize));
             });
 
             groups.MapPost("{id:int}/users", async (HttpContext context, int id) =>
@@ -78,7 +78,7 @@ namespace Galnoro.Stubs.GameServer
             {
                 var group = state.GroupOf(id, Me(context));
                 var rank = state.Ranking(group).FirstOrDefault(r => r.Member.UserId == userId) ?? throw ApiException.NotFound("El usuario no pertenece al grupo");
-                return Json(state.ToModel(group, rank, Me(context), context.Request.Query["includeTeams"] == "true"));
+                return Json(state.ToModel(group, rank, Me(context)));
             });
 
             groups.MapPatch("{id:int}/users/{userId:int}", async (HttpContext context, int id, int userId) =>

@@ -21,7 +21,7 @@ namespace Galnoro.Mobile.Tests
         {
             using var app = TestApp.Start(signedInAs: "luis@example.com");
 
-            var screen = Open(app, "Polla de la oficina");
+            var screen = app.OpenGroup("Polla de la oficina");
             Assert.Contains("== Polla de la oficina [GroupDetailView] ==", screen);
             Assert.Contains("Elige la ronda", screen);
             Assert.Contains("<Premios>", screen);
@@ -39,7 +39,7 @@ namespace Galnoro.Mobile.Tests
         {
             using (var app = TestApp.Start(signedInAs: "ana@example.com"))
             {
-                Open(app, "Polla de la oficina");
+                app.OpenGroup("Polla de la oficina");
                 Assert.Contains("Ajustes de tu grupo", app.Do("tap Info"));
             }
 
@@ -51,7 +51,7 @@ namespace Galnoro.Mobile.Tests
         public void BidsAreSavedAndStillThereAfterReopening()
         {
             using var app = TestApp.Start(signedInAs: "ana@example.com");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
 
             // Match 6 has Ana's seed bid 2-1 (fields 8 and 9); match 9 has none yet (10 and 11).
             Assert.Contains("[8] 2", app.Screen);
@@ -63,7 +63,7 @@ namespace Galnoro.Mobile.Tests
             Assert.Equal(saved + 3, Analytics.Events.Count(e => e == "BidSaved"));
 
             app.Do("back");
-            var screen = Open(app, "Polla de la oficina");
+            var screen = app.OpenGroup("Polla de la oficina");
             Assert.Contains("[9] 0", screen);
             Assert.Contains("[10] 3", screen);
             Assert.Contains("[11] 2", screen);
@@ -73,7 +73,7 @@ namespace Galnoro.Mobile.Tests
         public async Task BidRefusedAfterItsCutoffShowsTheServersMessage()
         {
             using var app = TestApp.Start(signedInAs: "ana@example.com");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
 
             // Meanwhile the cutoff moves to ten hours before each match, past match 6's start.
             await ServiceRegister.Instance.Resolve<IGroupService>().UpdateGroupPropertyAsync(1, "minutesBeforeSavingBid", "600");
@@ -87,7 +87,7 @@ namespace Galnoro.Mobile.Tests
         public void PhasesGroupsAndTodaysPanelChangeWhatIsShown()
         {
             using var app = TestApp.Start(signedInAs: "luis@example.com");
-            var screen = Open(app, "Polla de la oficina");
+            var screen = app.OpenGroup("Polla de la oficina");
             Assert.Contains("<Hoy se juega>", screen);
             Assert.Contains("[7] Grupos", screen);
 
@@ -133,7 +133,7 @@ namespace Galnoro.Mobile.Tests
         public void PositionsTableAndCompareOpenAndClose()
         {
             using var app = TestApp.Start(signedInAs: "luis@example.com");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
 
             var screen = app.Do("tap Ver Tabla");
             Assert.Contains("Simulador Grupo A", screen);
@@ -167,7 +167,7 @@ namespace Galnoro.Mobile.Tests
         {
             using var app = TestApp.Start(signedInAs: "luis@example.com");
 
-            var screen = Open(app, "Clásico del viernes");
+            var screen = app.OpenGroup("Clásico del viernes");
             Assert.DoesNotContain("<Marcadores>", screen);
             Assert.DoesNotContain("[dialog]", screen);
             Assert.Contains("[1] 2", screen);
@@ -176,12 +176,6 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("Has guardado tu marcador correctamente", app.Do("type 2 1"));
             Assert.Contains("Luis Pérez | 2 | - | 1", app.Do("ok"));
             Assert.Contains("[PointsDetailsView]", app.Do("item 1"));
-        }
-
-        private static string Open(TestApp app, string group)
-        {
-            var row = app.Screen.Split('\n').First(l => l.StartsWith("#") && l.Contains(group));
-            return app.Do("item " + row.Substring(1, row.IndexOf(' ') - 1));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Galnoro.Mobile.Tests
                 await ServiceRegister.Instance.Resolve<IUserService>().InsertUserAsync(new NewUserModel { Name = "Nuevo " + email[5], Email = email, Password = TestApp.Password });
             }
             await ServiceRegister.Instance.Resolve<IGroupService>().InviteUsersAsync(1, emails);
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
 
             var screen = app.Do("tap Integrantes");
             Assert.Contains("Actualizado: ", screen);
@@ -50,7 +50,7 @@ namespace Galnoro.Mobile.Tests
         public async Task OwnerInvitesAndRemovesMembers()
         {
             using var app = TestApp.Start(signedInAs: "ana@example.com");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
             app.Do("tap Integrantes");
 
             app.Do("tap Agregar jugador");
@@ -82,7 +82,7 @@ namespace Galnoro.Mobile.Tests
         {
             using (var member = TestApp.Start(signedInAs: "luis@example.com"))
             {
-                Open(member, "Polla de la oficina");
+                member.OpenGroup("Polla de la oficina");
                 var info = member.Do("tap Info");
                 Assert.Contains("#6 Goleador | 8 puntos", info);
                 Assert.Contains("Fecha límite de podium", info);
@@ -91,7 +91,7 @@ namespace Galnoro.Mobile.Tests
 
             using var app = TestApp.Start(signedInAs: "ana@example.com");
             var groups = ServiceRegister.Instance.Resolve<IGroupService>();
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
             var screen = app.Do("tap Info");
             // The group has started: its reward points are locked.
             Assert.Contains("#1 [7] switch: on (disabled) | Marcador exacto", screen);
@@ -117,12 +117,6 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("[dialog] Error: La fecha límite del podium solo se puede cambiar 3 veces", screen);
             Assert.DoesNotContain("[loading]", screen);
             Assert.Equal(DateTime.UtcNow.AddDays(3).Date, (await groups.GetById(1)).RewardsClosingDate.Date);
-        }
-
-        private static string Open(TestApp app, string group)
-        {
-            var row = app.Screen.Split('\n').First(l => l.StartsWith("#") && l.Contains(group));
-            return app.Do("item " + row.Substring(1, row.IndexOf(' ') - 1));
         }
     }
 }

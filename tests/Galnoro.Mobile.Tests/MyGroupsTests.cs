@@ -18,7 +18,6 @@ namespace Galnoro.Mobile.Tests
     {
         private const string OldDate = "2020-01-01T00:00:00.0000000Z";
 
-        private static string Setting(string key) => CrossSettings.Current.GetValueOrDefault(key, string.Empty);
 
         [Fact]
         public void ListsFiltersAndOpensTheDetail()
@@ -97,7 +96,7 @@ namespace Galnoro.Mobile.Tests
             using (var fresh = TestApp.Start("luis@example.com"))
             {
                 Assert.DoesNotContain("Califica Galnoro", fresh.Screen);
-                Assert.NotEqual(string.Empty, Setting(AppSettings.RateLastDateShowed));
+                Assert.NotEqual(string.Empty, TestApp.Setting(AppSettings.RateLastDateShowed));
             }
 
             using (var due = TestApp.Start("luis@example.com", true, "core.rating.lastdate=" + OldDate))
@@ -106,7 +105,7 @@ namespace Galnoro.Mobile.Tests
                 var closed = due.Do("tap Más tarde");
                 Assert.Contains("[ListGroupsView]", closed);
                 Assert.DoesNotContain("[browser]", closed);
-                Assert.Equal("1", Setting(AppSettings.RateShowedTimes));
+                Assert.Equal("1", TestApp.Setting(AppSettings.RateShowedTimes));
             }
 
             using (var last = TestApp.Start("luis@example.com", true, "core.rating.lastdate=" + OldDate, "core.rating.showedtimes=1"))
@@ -115,7 +114,7 @@ namespace Galnoro.Mobile.Tests
                 Assert.Contains("[browser] market://details", rated);
                 Assert.Contains("?id=galnoro.mobile.droid", rated);
                 Assert.Contains("[ListGroupsView]", rated);
-                Assert.Equal(ListGroupsViewModel.RateMaxShowedTimes.ToString(), Setting(AppSettings.RateShowedTimes));
+                Assert.Equal(ListGroupsViewModel.RateMaxShowedTimes.ToString(), TestApp.Setting(AppSettings.RateShowedTimes));
             }
 
             using var done = TestApp.Start("luis@example.com", true, "core.rating.lastdate=" + OldDate, "core.rating.showedtimes=" + ListGroupsViewModel.RateMaxShowedTimes);

@@ -20,7 +20,7 @@ namespace Galnoro.Mobile.Tests
         public void ScorerAndChampionArePickedSavedAndCompared()
         {
             using var app = TestApp.Start(signedInAs: "ana@example.com");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
             var screen = app.Do("tap Premios");
             Assert.Contains("<Goleador Cambiar>", screen);
             Assert.Contains("[1] Sin seleccionar: Andrés Mora", screen);
@@ -39,7 +39,7 @@ namespace Galnoro.Mobile.Tests
             Assert.Equal(2, Microsoft.AppCenter.Analytics.Analytics.Events.Count(e => e.StartsWith("RewardsSaved")));
 
             app.Do("back");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
             screen = app.Do("tap Premios");
             Assert.Contains("[1] Sin seleccionar: Gabriel Nunes", screen);
             Assert.Contains("[3] Sin seleccionar: Brasil", screen);
@@ -57,7 +57,7 @@ namespace Galnoro.Mobile.Tests
             await ServiceRegister.Instance.Resolve<IGroupService>().UpdateGroupPropertyAsync(1, "rewardsClosingDate", DateTime.UtcNow.AddMinutes(-1).ToString());
             // The list is read again so that the group carries the new date.
             app.Do("tap Activas");
-            Open(app, "Polla de la oficina");
+            app.OpenGroup("Polla de la oficina");
 
             var screen = app.Do("tap Premios");
             Assert.Contains("[1] Sin seleccionar: Andrés Mora (disabled)", screen);
@@ -76,12 +76,6 @@ namespace Galnoro.Mobile.Tests
 
             Assert.Equal(GalnoroExceptionCode.InvalidRewardType, player.Code);
             Assert.Equal(GalnoroExceptionCode.InvalidRewardType, team.Code);
-        }
-
-        private static string Open(TestApp app, string group)
-        {
-            var row = app.Screen.Split('\n').First(l => l.StartsWith("#") && l.Contains(group));
-            return app.Do("item " + row.Substring(1, row.IndexOf(' ') - 1));
         }
     }
 }

@@ -17,7 +17,6 @@ namespace Galnoro.Mobile.Tests
     /// </summary>
     public class SignInTests
     {
-        private static string Setting(string key) => CrossSettings.Current.GetValueOrDefault(key, string.Empty);
 
         [Fact]
         public void SignsInOnTheOnlySiteAndOpensMyGroups()
@@ -32,7 +31,7 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("Clásico del viernes", screen);
             Assert.Contains(AnalyticsConstants.UserAuthenticated, Analytics.Events);
             Assert.Equal("2", AppCenter.UserId);
-            Assert.Equal(app.Url, Setting("core.endpoint.url"));
+            Assert.Equal(app.Url, TestApp.Setting("core.endpoint.url"));
         }
 
         [Fact]
@@ -47,7 +46,7 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("#2 " + app.Url + "empresa/", picker);
 
             Assert.Contains("[ListGroupsView]", app.Do("item 2"));
-            Assert.Equal(app.Url + "empresa/", Setting("core.endpoint.url"));
+            Assert.Equal(app.Url + "empresa/", TestApp.Setting("core.endpoint.url"));
         }
 
         [Fact]
@@ -117,7 +116,7 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("[HelpCarouselView]", app.Screen);
 
             Assert.Contains("[LoginView]", app.Do("tap Continuar"));
-            Assert.Equal(true.ToString(), Setting(AppSettings.HasSeenInitHelp));
+            Assert.Equal(true.ToString(), TestApp.Setting(AppSettings.HasSeenInitHelp));
 
             Assert.Contains("[web] " + app.Url, app.Do("tap ¿Olvidaste tu contraseña?"));
             var again = app.Do("tap Volver");
@@ -137,12 +136,12 @@ namespace Galnoro.Mobile.Tests
             app.Do("menu");
             Assert.Contains("[ListGroupsView]", app.Do("tap Mis grupos"));
 
-            var token = JObject.Parse(Setting("core.session.token"))["access_token"].ToString();
+            var token = JObject.Parse(TestApp.Setting("core.session.token"))["access_token"].ToString();
             app.Do("menu");
             var screen = app.Do("tap Cerrar Sesión");
             Assert.Contains("[LoginView]", screen);
-            Assert.Equal(string.Empty, Setting("core.session.token"));
-            Assert.Equal(string.Empty, Setting("core.session.user"));
+            Assert.Equal(string.Empty, TestApp.Setting("core.session.token"));
+            Assert.Equal(string.Empty, TestApp.Setting("core.session.user"));
 
             using var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);

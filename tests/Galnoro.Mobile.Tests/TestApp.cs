@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -68,6 +69,20 @@ namespace Galnoro.Mobile.Tests
         public string Screen => phone.Screen();
 
         public string Do(string command) => phone.Do(command);
+
+        /// <summary>
+        /// Taps the row of My groups that shows the group's name.
+        /// </summary>
+        public string OpenGroup(string group)
+        {
+            var row = Screen.Split('\n').First(l => l.StartsWith("#") && l.Contains(group));
+            return Do("item " + row.Substring(1, row.IndexOf(' ') - 1));
+        }
+
+        /// <summary>
+        /// A stored setting as text, empty when unset.
+        /// </summary>
+        public static string Setting(string key) => CrossSettings.Current.GetValueOrDefault(key, string.Empty);
 
         public void Dispose()
         {

@@ -40,10 +40,10 @@ namespace Galnoro.Mobile.Core.Infraestructure
         }
 
         public async Task<TResponse> GetAsync<TResponse>(string uri)
-            => Read<TResponse>(await SendAsync(HttpMethod.Get, uri, null));
+            => await ReadAsync<TResponse>(await SendAsync(HttpMethod.Get, uri, null));
 
         public async Task<TResponse> GetAsync<TResponse, TRequest>(string uri, TRequest data)
-            => Read<TResponse>(await SendAsync(HttpMethod.Get, uri + ToQueryString(data), null));
+            => await ReadAsync<TResponse>(await SendAsync(HttpMethod.Get, uri + ToQueryString(data), null));
 
         public async Task<(TResponse, IDictionary<string, string>)> GetAsyncWithHeaders<TResponse, TRequest>(string uri, TRequest data)
         {
@@ -51,20 +51,20 @@ namespace Galnoro.Mobile.Core.Infraestructure
             var headers = response.Headers.Concat(response.Content.Headers)
                 .GroupBy(h => h.Key, StringComparer.OrdinalIgnoreCase)
                 .ToDictionary(h => h.Key, h => h.First().Value.FirstOrDefault(), StringComparer.OrdinalIgnoreCase);
-            return (Read<TResponse>(response), headers);
+            return (await ReadAsync<TResponse>(response), headers);
         }
 
         public async Task<TResponse> PutAsync<TResponse, TRequest>(string uri, TRequest data)
-            => Read<TResponse>(await SendAsync(HttpMethod.Put, uri, ToJson(data)));
+            => await ReadAsync<TResponse>(await SendAsync(HttpMethod.Put, uri, ToJson(data)));
 
         public async Task DeleteAsync(string uri, string authToken = null)
             => await SendAsync(HttpMethod.Delete, uri, null, authToken);
 
         public async Task<TResponse> PostAsync<TResponse, TRequest>(string uri, TRequest data)
-            => Read<TResponse>(await SendAsync(HttpMethod.Post, uri, ToJson(data)));
+            => await ReadAsync<TResponse>(await SendAsync(HttpMethod.Post, uri, ToJson(data)));
 
         public async Task<TResponse> PostUrlEncoded<TResponse>(string url, IEnumerable<KeyValuePair<string, string>> content)
-            => Read<TResponse>(await SendAsync(HttpMethod.Post, url, new FormUrlEncodedContent(content)));
+            => await ReadAsync<TResponse>(await SendAsync(HttpMethod.Post, url, new FormUrlEncodedContent(content)));
 
         public async Task PatchAsync(string url, JsonPatchProperty[] jsonPatch)
         {
@@ -76,7 +76,7 @@ namespace Galnoro.Mobile.Core.Infraestructure
         /// <summary>
         /// The filter's non-null properties as "?name=value&amp;...", a list as its repeated name.
         /// </summary>
-        public static string ToQueryString(object filter)
+        private static string ToQueryString(object filter)
         {
             if (filter == null)
                 return string.Empty;
@@ -110,9 +110,9 @@ namespace Galnoro.Mobile.Core.Infraestructure
         private static HttpContent ToJson(object data)
             => new StringContent(JsonConvert.SerializeObject(data, jsonSettings), Encoding.UTF8, "application/json");
 
-        private static TResponse Read<TResponse>(HttpResponseMessage response)
+        private static async Task<TResponse> ReadAsync<TResponse>(HttpResponseMessage response)
         {
-            var body = response.Content.ReadAsStringAsync().Result;
+            var body = await response.Content.ReadAsStringAsync();
             return string.IsNullOrWhiteSpace(body) ? default(TResponse) : JsonConvert.DeserializeObject<TResponse>(body, jsonSettings);
         }
 
@@ -127,7 +127,6 @@ namespace Galnoro.Mobile.Core.Infraestructure
             try
             {
                 response = await httpClient.SendAsync(request);
-                await response.Content.LoadIntoBufferAsync();
             }
             catch (HttpRequestException e)
             {
@@ -140,7 +139,7 @@ namespace Galnoro.Mobile.Core.Infraestructure
             if (response.StatusCode == HttpStatusCode.Unauthorized)
                 MessagingCenter.Send(this, MessagingConstants.RequestUnauthorized, response);
 
-            throw new GalnoroException(CodeOf(response.StatusCode), null, ReadError(response));
+            throw new GalnoroException(CodeOf(response.StatusCode), null, await ReadErrorAsync(response));
         }
 
         private static GalnoroExceptionCode CodeOf(HttpStatusCode status)
@@ -158,11 +157,11 @@ namespace Galnoro.Mobile.Core.Infraestructure
             }
         }
 
-        private static ApiError ReadError(HttpResponseMessage response)
+        private static async Task<ApiError> ReadErrorAsync(HttpResponseMessage response)
         {
             try
             {
-                return JsonConvert.DeserializeObject<ApiError>(response.Content.ReadAsStringAsync().Result);
+                return JsonConvert.DeserializeObject<ApiError>(await response.Content.ReadAsStringAsync());
             }
             catch (JsonException)
             {

@@ -9,14 +9,5 @@ namespace Galnoro.Mobile.Core.Models
     {
         [JsonProperty("access_token")]
         public string AccessToken { get; set; }
-
-        [JsonProperty("token_type")]
-        public string TokenType { get; set; }
-
-        /// <summary>
-        /// Lifetime of the token in seconds.
-        /// </summary>
-        [JsonProperty("expires_in")]
-        public int ExpiresIn { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
 using Galnoro.Mobile.Core.Services.Extensions;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -25,6 +26,22 @@ namespace Galnoro.Mobile.Core.ViewModels
         private bool hasNextPage;
         private int listHeight;
         private Func<GroupUserModel, BaseNamedModel> getPick;
+
+        /// <summary>
+        /// Each award name with its title and the member's pick for it.
+        /// </summary>
+        private static readonly IDictionary<string, (string Title, Func<GroupUserModel, BaseNamedModel> GetPick)> rewardTypes =
+            new Dictionary<string, (string, Func<GroupUserModel, BaseNamedModel>)>
+            {
+                ["GoalScorer"] = ("Goleador", c => c.Scorer),
+                ["GoalAssistant"] = ("Asistente", c => c.Assistant),
+                ["BestPlayer"] = ("Mejor jugador", c => c.BestPlayer),
+                ["BestGoalKeeper"] = ("Mejor arquero", c => c.BestGoalKeeper),
+                ["Champion"] = ("Campeón", c => c.ChampionTeam),
+                ["Second"] = ("Segundo lugar", c => c.SecondTeam),
+                ["Third"] = ("Tercer lugar", c => c.ThirdTeam),
+                ["LessGoals"] = ("Valla menos vencida", c => c.LessGoalsConcededTeam),
+            };
 
         #endregion Attributes
 
@@ -79,43 +96,10 @@ namespace Galnoro.Mobile.Core.ViewModels
             string type;
             (Group, type) = ((GroupModel, string))parameter;
 
-            switch (type)
-            {
-                case "GoalScorer":
-                    Title = "Goleador";
-                    getPick = c => c.Scorer;
-                    break;
-                case "GoalAssistant":
-                    Title = "Asistente";
-                    getPick = c => c.Assistant;
-                    break;
-                case "BestPlayer":
-                    Title = "Mejor jugador";
-                    getPick = c => c.BestPlayer;
-                    break;
-                case "BestGoalKeeper":
-                    Title = "Mejor arquero";
-                    getPick = c => c.BestGoalKeeper;
-                    break;
-                case "Champion":
-                    Title = "Campeón";
-                    getPick = c => c.ChampionTeam;
-                    break;
-                case "Second":
-                    Title = "Segundo lugar";
-                    getPick = c => c.SecondTeam;
-                    break;
-                case "Third":
-                    Title = "Tercer lugar";
-                    getPick = c => c.ThirdTeam;
-                    break;
-                case "LessGoals":
-                    Title = "Valla menos vencida";
-                    getPick = c => c.LessGoalsConcededTeam;
-                    break;
-                default:
-                    throw new GalnoroException(GalnoroExceptionCode.InvalidRewardType, $"Tipo de premio no válido: {type}");
-            }
+            if (!rewardTypes.TryGetValue(type, out var reward))
+                throw new GalnoroException(GalnoroExceptionCode.InvalidRewardType, $"Tipo de premio no válido: {type}");
+
+            (Title, getPick) = reward;
 
             Filter = new GroupUserFilterModel { Page = 0, PageSize = 10, OrderByEnum = OrderByGroupUser.Name };
             await LoadUsers();

@@ -175,7 +175,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             await LoadGroups();
         }
 
-        private async void ViewMore(object obj)
+        private async void ViewMore()
         {
             Filter.Page++;
             await LoadGroups();
@@ -187,7 +187,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             await navigationService.NavigateToAsync<GroupDetailView>(group);
         }
 
-        private async void NewGroup(object obj)
+        private async void NewGroup()
         {
             analyticsService.Track(AnalyticsConstants.NewGroupClicked);
             await navigationService.NavigateToAsync<NewGroupView>();

@@ -47,14 +47,14 @@ namespace Galnoro.Mobile.Core.ViewModels
         /// <summary>
         /// Opens the store page and stops asking.
         /// </summary>
-        private async void Rate(object obj)
+        private async void Rate()
         {
             Device.OpenUri(new Uri(StoreUrl));
             settingsService.AddItem(AppSettings.RateShowedTimes, ListGroupsViewModel.RateMaxShowedTimes.ToString());
             await navigationService.RemoveModalAsync();
         }
 
-        private async void Close(object obj)
+        private async void Close()
         {
             await navigationService.RemoveModalAsync();
         }

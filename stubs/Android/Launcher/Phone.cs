@@ -27,6 +27,10 @@ namespace Galnoro.Launcher
     /// </summary>
     public sealed class Phone : IDisposable
     {
+        // How long the main thread must stay idle, with no HTTP call open, to be quiet.
+        private const int QuietMilliseconds = 500;
+        private const int TimeoutMilliseconds = 20000;
+
         private static readonly HttpWatch http = new HttpWatch();
 
         private Looper looper;
@@ -47,11 +51,6 @@ namespace Galnoro.Launcher
             get => AndroidHost.GoogleAccount;
             set => AndroidHost.GoogleAccount = value;
         }
-
-        /// <summary>How long the main thread must stay idle, with no HTTP call open, to be quiet.</summary>
-        public int QuietMilliseconds { get; set; } = 500;
-
-        public int TimeoutMilliseconds { get; set; } = 20000;
 
         /// <summary>
         /// Seeds the settings ("key=value"; true/false and whole numbers are stored typed), then
@@ -79,11 +78,6 @@ namespace Galnoro.Launcher
         /// <summary>Runs a command on the main thread, waits until the app is quiet and returns the screen.</summary>
         public string Do(string command)
         {
-            if (command.Trim() == "quit")
-            {
-                Dispose();
-                return string.Empty;
-            }
             looper.Send(() => (toastMark, uriMark, errorMark) = (UserDialogs.Toasts.Count, AndroidHost.OpenedUris.Count, looper.Errors.Count));
             var parts = command.Trim().Split(' ', 2);
             var verb = parts[0].ToLowerInvariant();
@@ -105,9 +99,6 @@ namespace Galnoro.Launcher
             Settle();
             return Screen(note);
         }
-
-        /// <summary>Runs the function on the app's main thread, e.g. to inspect its pages.</summary>
-        public T OnMainThread<T>(Func<T> function) => looper.Send(function);
 
         /// <summary>The screen as it is now.</summary>
         public string Screen() => Screen(null);
