@@ -69,7 +69,7 @@ namespace Xamarin.Forms
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {
                 var looper = Looper.MainLooper;
-                void Schedule() => Task.Delay(interval).ContinueWith(_ => looper.Post(() =>
+                void Schedule() => Task.Delay(interval).ContinueWith(_ => looper.PostTick(() =>
                 {
                     if (callback())
                         Schedule();

@@ -33,7 +33,7 @@ namespace Android.OS
     /// </summary>
     public sealed class Looper
     {
-        private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        private readonly BlockingCollection<(Action Action, bool Tick)> queue = new BlockingCollection<(Action, bool)>();
         private readonly Thread thread;
         private int pending;
         private long lastActivity = Environment.TickCount64;
@@ -68,17 +68,25 @@ namespace Android.OS
         }
 
         /// <summary>Queues the action; false once the looper has quit.</summary>
-        public bool Post(Action action)
+        public bool Post(Action action) => Post(action, false);
+
+        /// <summary>Queues a timer's periodic tick: it runs like any post, but it is not work that
+        /// keeps the main thread from being idle (IsIdle, IdleMilliseconds).</summary>
+        public bool PostTick(Action action) => Post(action, true);
+
+        private bool Post(Action action, bool tick)
         {
-            Interlocked.Increment(ref pending);
+            if (!tick)
+                Interlocked.Increment(ref pending);
             try
             {
-                queue.Add(action);
+                queue.Add((action, tick));
                 return true;
             }
             catch (InvalidOperationException)
             {
-                Interlocked.Decrement(ref pending);
+                if (!tick)
+                    Interlocked.Decrement(ref pending);
                 return false;
             }
         }
@@ -110,12 +118,13 @@ namespace Android.OS
         private void Loop()
         {
             SynchronizationContext.SetSynchronizationContext(new MainContext(this));
-            foreach (var action in queue.GetConsumingEnumerable())
+            foreach (var (action, tick) in queue.GetConsumingEnumerable())
             {
                 Run(action);
-                Interlocked.Exchange(ref lastActivity, Environment.TickCount64);
                 if (queue.Count == 0 && Idle != null)
                     Run(() => Idle());
+                if (tick)
+                    continue;
                 Interlocked.Exchange(ref lastActivity, Environment.TickCount64);
                 Interlocked.Decrement(ref pending);
             }

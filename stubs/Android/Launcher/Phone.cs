@@ -27,7 +27,7 @@ namespace Galnoro.Launcher
     /// </summary>
     public sealed class Phone : IDisposable
     {
-        // How long the main thread must stay idle, with no HTTP call open, to be quiet.
+        // How long the main thread must stay idle (a timer's ticks aside), with no HTTP call open, to be quiet.
         private const int QuietMilliseconds = 500;
         private const int TimeoutMilliseconds = 20000;
 
@@ -263,11 +263,16 @@ namespace Galnoro.Launcher
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
-            if (element is View tappable && !(element is IButtonController) && tappable.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            if (IsTappable(element))
             {
-                var text = TextInside(tappable);
+                var tappable = (View)element;
+                var nested = new List<Element>();
+                var text = TextInside(tappable, nested);
                 screen.Taps.Add((text, tappable));
                 output.Add($"<{text}>{Off(tappable)}");
+                // A tap target inside it is reached on its own, as a finger reaches the inner one.
+                foreach (var inner in nested)
+                    Visit(inner, screen, output);
                 return;
             }
             switch (element)
@@ -364,8 +369,12 @@ namespace Galnoro.Launcher
             _ => "image",
         };
 
-        /// <summary>The texts of the visible labels inside, else the names of its images.</summary>
-        private static string TextInside(Element element)
+        private static bool IsTappable(Element element) =>
+            element is View view && !(element is IButtonController) && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        /// <summary>The texts of the visible labels inside, else the names of its images; the tap
+        /// targets nested inside go to nested, their texts not counted.</summary>
+        private static string TextInside(Element element, List<Element> nested)
         {
             var texts = new List<string>();
             var images = new List<string>();
@@ -373,6 +382,11 @@ namespace Galnoro.Launcher
             {
                 if (e is VisualElement v && !v.IsVisible)
                     return;
+                if (e != element && (IsTappable(e) || e is IButtonController))
+                {
+                    nested.Add(e);
+                    return;
+                }
                 if (e is Label label)
                     Add(texts, LabelText(label));
                 if (e is Image image)
