@@ -81,7 +81,7 @@ namespace Android.Content.Res
         public Color GetColor(int id)
         {
             var name = NameOf("Color", id);
-            var values = Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "res", "values"), "*.xml")
+            var values = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "res", "values"), "*.xml")
                 .SelectMany(f => XDocument.Load(f).Root.Elements("color"));
             var hex = values.First(e => (string)e.Attribute("name") == name).Value.Trim().TrimStart('#');
             return new Color((int)Convert.ToUInt32(hex.Length == 6 ? "FF" + hex : hex, 16));
@@ -92,7 +92,7 @@ namespace Android.Content.Res
         /// <summary>The id of a resource by its name (file extension ignored), 0 if none.</summary>
         public int GetIdentifier(string name, string type)
         {
-            var field = ResourceClass(type)?.GetField(System.IO.Path.GetFileNameWithoutExtension(name));
+            var field = ResourceClass(type)?.GetField(Path.GetFileNameWithoutExtension(name));
             return field == null ? 0 : (int)field.GetValue(null);
         }
 

@@ -43,7 +43,7 @@ namespace Galnoro.Stubs.Android
         /// Starts a fresh main thread and, on it, the app's launcher activity; then FCM hands the
         /// app's messaging service a new token.
         /// </summary>
-        public static Activity Launch(Assembly appAssembly)
+        public static void Launch(Assembly appAssembly)
         {
             app = appAssembly;
             lock (openedUris)
@@ -62,7 +62,6 @@ namespace Galnoro.Stubs.Android
             });
             PushToken = Guid.NewGuid().ToString("N");
             looper.Post(() => MessagingService()?.OnNewToken(PushToken));
-            return Activity;
         }
 
         /// <summary>FCM delivers a message whose notification body is the text, or (body null) one

@@ -54,7 +54,7 @@ namespace Android.OS
         public bool IsCurrentThread => Thread.CurrentThread == thread;
 
         /// <summary>True while nothing is queued or running.</summary>
-        public bool IsIdle => Volatile.Read(ref pending) == 0;
+        private bool IsIdle => Volatile.Read(ref pending) == 0;
 
         /// <summary>Milliseconds since the main thread last ran something.</summary>
         public long IdleMilliseconds => IsIdle ? Environment.TickCount64 - Interlocked.Read(ref lastActivity) : 0;

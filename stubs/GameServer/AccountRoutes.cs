@@ -109,7 +109,7 @@ namespace Galnoro.Stubs.GameServer
                     {
                         throw ApiException.Bad($"No se puede modificar {operation.Path}");
                     }
-                    user.DeviceId = operation.Op == JsonOption.remove ? null : Value<Guid?>(operation.Value);
+                    user.DeviceId = Value<Guid?>(operation.Value);
                 }
                 return Results.NoContent();
             });

@@ -1,4 +1,5 @@
-// Stands in for the game's REST server: bids, leagues, matches, teams, players, rewards, forecasts and trivias.
+// Stands in for the game's REST server: bids, leagues, matches, teams, players, rewards, forecasts, trivias and equipments.
+using System.Globalization;
 using Galnoro.Mobile.Core.Models;
 using static Galnoro.Stubs.GameServer.GameServerHost;
 
@@ -215,6 +216,24 @@ namespace Galnoro.Stubs.GameServer
                 return Results.NoContent();
             });
             #endregion
+
+            #region Equipments (EquipmentService, a library call)
+            app.MapGet("v1/site/{siteId:int}/catalogs/EQUIPMENTS/items", (int siteId) => Json(state.Equipments.GetValueOrDefault(siteId, new List<CatalogItem>())));
+
+            // Each movement must name an item of the site's catalog.
+            app.MapPost("v1/site/{siteId:int}/equipments/movements", async (HttpContext context, int siteId) =>
+            {
+                var movements = await Body<List<EquipmentMovement>>(context);
+                var catalog = state.Equipments.GetValueOrDefault(siteId, new List<CatalogItem>());
+                if (movements.Any(m => !catalog.Any(e => e.Id == m.CatalogItemId)))
+                {
+                    throw ApiException.Bad("El equipo no hace parte del catálogo de este sitio");
+                }
+                state.EquipmentMovements.TryAdd(siteId, new List<EquipmentMovement>());
+                state.EquipmentMovements[siteId].AddRange(movements);
+                return Results.NoContent();
+            });
+            #endregion
         }
 
         private static Trivia Active(GameState state) => state.Trivias.FirstOrDefault(t => t.StartingDate <= GameState.Now && GameState.Now < t.ClosingDate);
@@ -229,7 +248,7 @@ namespace Galnoro.Stubs.GameServer
         /// Search ignores case and accents: "peru" finds "Perú".
         /// </summary>
         private static bool Contains(string text, string part) => text != null
-            && System.Globalization.CultureInfo.InvariantCulture.CompareInfo.IndexOf(text, part.Trim(), System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreNonSpace) >= 0;
+            && CultureInfo.InvariantCulture.CompareInfo.IndexOf(text, part.Trim(), CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace) >= 0;
 
         private static void AddResult(TeamGroupPointModel row, int goalsFor, int goalsAgainst)
         {

@@ -1,4 +1,5 @@
 // Stands in for the game's REST server and the site-check service: starts them on a loopback address.
+using System.Globalization;
 using System.Text;
 using Galnoro.Mobile.Core.Exceptions;
 using Newtonsoft.Json;
@@ -27,7 +28,7 @@ namespace Galnoro.Stubs.GameServer
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             var app = builder.Build();
 
-            var state = GameState.Load(Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "seed.json"));
+            var state = GameState.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
 
             // The other seed sites are this same server under a path of their own.
             foreach (var site in state.Users.SelectMany(u => u.Sites).Where(s => s.Trim('/').Length > 0).Distinct())
@@ -51,11 +52,11 @@ namespace Galnoro.Stubs.GameServer
                 }
                 catch (ApiException e)
                 {
-                    await Write(context, e.Status, new ApiError { Code = e.Code, Message = e.Message });
+                    await Json(new ApiError { Code = e.Code, Message = e.Message }, e.Status).ExecuteAsync(context);
                 }
                 catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidCastException || e is ArgumentException)
                 {
-                    await Write(context, 400, new ApiError { Code = "BadRequest", Message = "La solicitud no es válida" });
+                    await Json(new ApiError { Code = "BadRequest", Message = "La solicitud no es válida" }, 400).ExecuteAsync(context);
                 }
                 finally
                 {
@@ -99,13 +100,6 @@ namespace Galnoro.Stubs.GameServer
         public static IResult Json(object value, int status = 200)
             => Results.Content(JsonConvert.SerializeObject(value, jsonSettings), "application/json", Encoding.UTF8, status);
 
-        private static Task Write(HttpContext context, int status, object value)
-        {
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json; charset=utf-8";
-            return context.Response.WriteAsync(JsonConvert.SerializeObject(value, jsonSettings));
-        }
-
         public static async Task<T> Body<T>(HttpContext context)
         {
             using var reader = new StreamReader(context.Request.Body);
@@ -121,7 +115,7 @@ namespace Galnoro.Stubs.GameServer
             var filter = new JObject();
             foreach (var pair in context.Request.Query)
             {
-                filter[pair.Key] = pair.Value.Count > 1 ? new JArray(pair.Value.ToArray()) : new JValue(pair.Value.ToString());
+                filter[pair.Key] = pair.Value.ToString();
             }
             return filter.ToObject<T>(serializer);
         }
@@ -137,8 +131,8 @@ namespace Galnoro.Stubs.GameServer
         public static DateTime Date(object value)
         {
             var text = Value<string>(value);
-            if (DateTime.TryParse(text, System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out var date)
-                || DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+            if (DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out var date)
+                || DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
             {
                 return Utc(date);
             }

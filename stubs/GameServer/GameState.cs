@@ -148,6 +148,11 @@ namespace Galnoro.Stubs.GameServer
         public List<Bid> Bids { get; set; }
         public List<Trivia> Trivias { get; set; }
         /// <summary>
+        /// Each site id's equipment catalog, and the movements posted for each site.
+        /// </summary>
+        public Dictionary<int, List<CatalogItem>> Equipments { get; set; }
+        public Dictionary<int, List<EquipmentMovement>> EquipmentMovements { get; } = new Dictionary<int, List<EquipmentMovement>>();
+        /// <summary>
         /// Issued bearer tokens and their user ids.
         /// </summary>
         public Dictionary<string, int> Tokens { get; } = new Dictionary<string, int>();
@@ -286,9 +291,10 @@ namespace Galnoro.Stubs.GameServer
             {
                 return (0, null);
             }
-            if (bid.Team1Goals == match.Team1Goals && bid.Team2Goals == match.Team2Goals && PointsFor(group, RewardType.Equals) > 0)
+            var exact = PointsFor(group, RewardType.Equals);
+            if (bid.Team1Goals == match.Team1Goals && bid.Team2Goals == match.Team2Goals && exact > 0)
             {
-                return (PointsFor(group, RewardType.Equals), "Marcador exacto");
+                return (exact, "Marcador exacto");
             }
             if (Math.Sign(bid.Team1Goals - bid.Team2Goals) == Math.Sign(match.Team1Goals.Value - match.Team2Goals.Value))
             {

@@ -1,4 +1,5 @@
 // Stands in for the game's REST server: groups, their members, picks and points.
+using System.Globalization;
 using Galnoro.Mobile.Core.Infraestructure;
 using Galnoro.Mobile.Core.Models;
 using static Galnoro.Stubs.GameServer.GameServerHost;
@@ -62,7 +63,7 @@ namespace Galnoro.Stubs.GameServer
                 var lastMatch = state.MatchesOf(group).Where(m => m.Finished).OrderBy(m => m.StartingDate).LastOrDefault();
                 if (lastMatch != null)
                 {
-                    context.Response.Headers[CustomHeaders.LastMatchUpdated] = lastMatch.StartingDate.ToString("yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+                    context.Response.Headers[CustomHeaders.LastMatchUpdated] = lastMatch.StartingDate.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
                 }
                 return Json(GameState.Page(ranking.Select(r => state.ToModel(group, r, Me(context))), filter.Page, filter.PageSize));
             });
@@ -126,10 +127,7 @@ namespace Galnoro.Stubs.GameServer
 
         private static BaseNamedModel Create(GameState state, NewGroupModel model, User owner)
         {
-            if (string.IsNullOrWhiteSpace(model.Name) || model.Name.Trim().Length < 5)
-            {
-                throw ApiException.Bad("El nombre debe tener al menos 5 letras");
-            }
+            var name = ValidName(model.Name);
             if (model.GroupType != GroupType.Rounds && model.GroupType != GroupType.Match)
             {
                 throw ApiException.Bad("Debes seleccionar la modalidad de juego");
@@ -139,21 +137,18 @@ namespace Galnoro.Stubs.GameServer
             {
                 throw ApiException.Bad("Este torneo todavía no se encuentra activo");
             }
-            if (model.MinutesBeforeSavingBid < 10)
-            {
-                throw ApiException.Bad("El tiempo para ingresar marcadores no puede ser menor a 10 minutos antes");
-            }
+            var minutes = ValidMinutes(model.MinutesBeforeSavingBid);
 
             var group = new Group
             {
                 Id = GameState.NextId(state.Groups, g => g.Id),
-                Name = model.Name.Trim(),
+                Name = name,
                 Description = string.IsNullOrWhiteSpace(model.Description) ? null : model.Description,
                 GroupType = model.GroupType.Value,
                 LeagueId = league.Id,
                 OwnerId = owner.Id,
                 ShowBidsBeforeStarting = model.ShowBidsBeforeStarting,
-                MinutesBeforeSavingBid = model.MinutesBeforeSavingBid,
+                MinutesBeforeSavingBid = minutes,
                 AmmountByPlayer = model.AmmountByPlayer,
                 AmmountPrize = model.AmmountPrize,
                 Members = { new Member { UserId = owner.Id } }
@@ -193,13 +188,18 @@ namespace Galnoro.Stubs.GameServer
             return new BaseNamedModel { Id = group.Id, Name = group.Name };
         }
 
+        private static string ValidName(string name)
+            => name?.Trim().Length >= 5 ? name.Trim() : throw ApiException.Bad("El nombre debe tener al menos 5 letras");
+
+        private static int ValidMinutes(int minutes)
+            => minutes >= 10 ? minutes : throw ApiException.Bad("El tiempo para ingresar marcadores no puede ser menor a 10 minutos antes");
+
         private static void Patch(GameState state, Group group, JsonPatchProperty operation)
         {
             switch (operation.Path?.Trim('/').ToLowerInvariant())
             {
                 case "name":
-                    var name = Value<string>(operation.Value)?.Trim();
-                    group.Name = name?.Length >= 5 ? name : throw ApiException.Bad("El nombre debe tener al menos 5 letras");
+                    group.Name = ValidName(Value<string>(operation.Value));
                     break;
                 case "description":
                     var description = Value<string>(operation.Value);
@@ -210,14 +210,7 @@ namespace Galnoro.Stubs.GameServer
                     group.ShowBidsBeforeStarting = Value<bool>(operation.Value);
                     break;
                 case "minutesbeforesavingbid":
-                    var minutes = Value<int>(operation.Value);
-                    group.MinutesBeforeSavingBid = minutes >= 10 ? minutes : throw ApiException.Bad("El tiempo para ingresar marcadores no puede ser menor a 10 minutos antes");
-                    break;
-                case "ammountbyplayer":
-                    group.AmmountByPlayer = Value<decimal>(operation.Value);
-                    break;
-                case "ammountprize":
-                    group.AmmountPrize = Value<decimal>(operation.Value);
+                    group.MinutesBeforeSavingBid = ValidMinutes(Value<int>(operation.Value));
                     break;
                 case "rewardsclosingdate":
                     if (group.RewardsDateChanges >= GameState.MaxRewardsDateChanges)
@@ -269,7 +262,7 @@ namespace Galnoro.Stubs.GameServer
         /// </summary>
         private static void Pick(GameState state, Group group, Member member, JsonPatchProperty operation)
         {
-            var id = operation.Op == JsonOption.remove ? null : Value<int?>(operation.Value);
+            var id = Value<int?>(operation.Value);
             var path = operation.Path?.Trim('/').ToLowerInvariant() ?? string.Empty;
             if (!picks.TryGetValue(path, out var set))
             {

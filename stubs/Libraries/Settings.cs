@@ -1,8 +1,6 @@
 // Stand-in for Plugin.Settings: a key/value store kept for the process, like the phone's
 // preferences.
-using System;
 using System.Collections.Concurrent;
-using System.Globalization;
 using Plugin.Settings.Abstractions;
 
 namespace Plugin.Settings.Abstractions
@@ -29,15 +27,7 @@ namespace Plugin.Settings
         {
             private readonly ConcurrentDictionary<string, object> values = new ConcurrentDictionary<string, object>();
 
-            /// <summary>
-            /// A value stored under another type is converted, as the phone's preferences read it.
-            /// </summary>
-            public T GetValueOrDefault<T>(string key, T defaultValue)
-            {
-                if (!values.TryGetValue(key, out var value))
-                    return defaultValue;
-                return value is T typed ? typed : (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
-            }
+            public T GetValueOrDefault<T>(string key, T defaultValue) => values.TryGetValue(key, out var value) ? (T)value : defaultValue;
 
             public bool AddOrUpdateValue<T>(string key, T value)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Runtime.Loader;
 using System.Text;
 using System.Threading.Tasks;
@@ -172,11 +171,7 @@ namespace Galnoro.Mobile.Tests
         /// </summary>
         private static (string, Task<HttpListenerRequest>) Listen(Func<HttpListenerRequest, (int, string)> answer)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var url = $"http://127.0.0.1:{port}/";
+            var url = $"http://127.0.0.1:{TestApp.FreePort()}/";
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();

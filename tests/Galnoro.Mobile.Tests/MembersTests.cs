@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using Galnoro.Mobile.Core.Infraestructure;
 using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
-using Galnoro.Mobile.Core.ViewModels;
-using Galnoro.Mobile.Core.Views.Shared;
 using Xunit;
 
 namespace Galnoro.Mobile.Tests
@@ -47,7 +45,7 @@ namespace Galnoro.Mobile.Tests
         }
 
         [Fact]
-        public async Task OwnerInvitesAndRemovesMembers()
+        public void OwnerInvitesAndRemovesMembers()
         {
             using var app = TestApp.Start(signedInAs: "ana@example.com");
             app.OpenGroup("Polla de la oficina");
@@ -63,18 +61,15 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("[toast] Invitaciones enviadas correctamente", screen);
             Assert.DoesNotContain("[InviteUsersView]", screen);
 
-            // The remove button shows only an image, so its command is run as its tap would.
-            var users = (GroupDetailUsersViewModel)new GroupDetailUsersView().BindingContext;
-            await users.InitializeAsync(await ServiceRegister.Instance.Resolve<IGroupService>().GetById(1));
-            Assert.Contains(users.Users, u => u.User.Name == "Sofía Ruiz");
-            users.DeleteUserCommand.Execute(4);
-            Assert.Contains("[dialog] Confirmación", app.Screen);
-            app.Do("cancel");
-            Assert.Contains(users.Users, u => u.User.Name == "Pedro Díaz");
-            users.DeleteUserCommand.Execute(4);
-            Assert.Contains("[toast] Integrante eliminado correctamente", app.Do("ok"));
-            Assert.DoesNotContain(users.Users, u => u.User.Name == "Pedro Díaz");
-            Assert.Equal(4, users.Users.Count);
+            // Pedro is the fourth row; a removal reads the list again, with the invited Sofía.
+            Assert.Contains("[dialog] Confirmación", app.Do("tap ico_remove.png #4"));
+            Assert.Contains("Pedro Díaz", app.Do("cancel"));
+            app.Do("tap ico_remove.png #4");
+            screen = app.Do("ok");
+            Assert.Contains("[toast] Integrante eliminado correctamente", screen);
+            Assert.Contains("Sofía Ruiz", screen);
+            Assert.DoesNotContain("Pedro Díaz", screen);
+            Assert.Equal(4, screen.Split('\n').Count(l => l.StartsWith("#")));
         }
 
         [Fact]

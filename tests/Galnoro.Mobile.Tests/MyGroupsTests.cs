@@ -5,7 +5,6 @@ using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
 using Galnoro.Mobile.Core.ViewModels;
 using Microsoft.AppCenter.Analytics;
-using Plugin.Settings;
 using AppSettings = Galnoro.Mobile.Core.Constants.AppSettings;
 using Xunit;
 

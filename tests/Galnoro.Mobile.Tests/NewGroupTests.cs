@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using Android.OS;
 using Galnoro.Mobile.Core.ViewModels;
 using Xamarin.Forms.Platform.Android;
@@ -27,14 +25,7 @@ namespace Galnoro.Mobile.Tests
         /// <summary>The groups that the server lists for a seed account.</summary>
         private static List<JToken> GroupsOf(TestApp app, string email)
         {
-            using var client = new HttpClient();
-            var token = client.PostAsync(app.Url + "api/v1/auth/", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["username"] = email,
-                ["password"] = TestApp.Password,
-                ["grant_type"] = "password"
-            })).Result.Content.ReadAsStringAsync().Result;
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", JObject.Parse(token)["access_token"].ToString());
+            using var client = app.SignIn(email, out _);
             return JObject.Parse(client.GetStringAsync(app.Url + "api/v1/groups/?pageSize=50").Result)["results"].ToList();
         }
 

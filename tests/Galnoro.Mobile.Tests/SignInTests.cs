@@ -6,7 +6,6 @@ using Galnoro.Mobile.Core.Constants;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json.Linq;
-using Plugin.Settings;
 using Xunit;
 
 namespace Galnoro.Mobile.Tests
@@ -137,14 +136,15 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("[ListGroupsView]", app.Do("tap Mis grupos"));
 
             var token = JObject.Parse(TestApp.Setting("core.session.token"))["access_token"].ToString();
+            using var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            Assert.Contains("deviceId", await client.GetStringAsync(app.Url + "api/v1/auth/current"));
             app.Do("menu");
             var screen = app.Do("tap Cerrar Sesión");
             Assert.Contains("[LoginView]", screen);
             Assert.Equal(string.Empty, TestApp.Setting("core.session.token"));
             Assert.Equal(string.Empty, TestApp.Setting("core.session.user"));
 
-            using var client = new HttpClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             Assert.DoesNotContain("deviceId", await client.GetStringAsync(app.Url + "api/v1/auth/current"));
         }
     }

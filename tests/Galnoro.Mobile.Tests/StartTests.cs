@@ -1,3 +1,6 @@
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
 using Xunit;
 
 namespace Galnoro.Mobile.Tests
@@ -15,6 +18,7 @@ namespace Galnoro.Mobile.Tests
             {
                 Assert.Contains("LoginView", app.Screen);
                 Assert.Contains("(Ingresar)", app.Screen);
+                Assert.Equal(new[] { typeof(Crashes), typeof(Analytics) }, AppCenter.Services);
             }
 
             using (var app = TestApp.Start(signedInAs: "ana@example.com"))

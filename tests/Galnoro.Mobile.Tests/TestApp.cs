@@ -49,15 +49,7 @@ namespace Galnoro.Mobile.Tests
             };
             if (signedInAs != null)
             {
-                using var client = new HttpClient();
-                var token = client.PostAsync(app.Url + "api/v1/auth/", new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["username"] = signedInAs,
-                    ["password"] = Password,
-                    ["grant_type"] = "password"
-                })).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
-                var accessToken = Newtonsoft.Json.Linq.JObject.Parse(token)["access_token"].ToString();
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+                using var client = app.SignIn(signedInAs, out var token);
                 seeded.Add("core.session.token=" + token);
                 seeded.Add("core.session.user=" + client.GetStringAsync(app.Url + "api/v1/auth/current").Result);
             }
@@ -67,6 +59,23 @@ namespace Galnoro.Mobile.Tests
         }
 
         public string Screen => phone.Screen();
+
+        /// <summary>
+        /// A client with the seed account's bearer token; token is the server's whole answer.
+        /// </summary>
+        public HttpClient SignIn(string email, out string token)
+        {
+            var client = new HttpClient();
+            token = client.PostAsync(Url + "api/v1/auth/", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["username"] = email,
+                ["password"] = Password,
+                ["grant_type"] = "password"
+            })).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+            var accessToken = Newtonsoft.Json.Linq.JObject.Parse(token)["access_token"].ToString();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            return client;
+        }
 
         public string Do(string command) => phone.Do(command);
 
@@ -90,7 +99,7 @@ namespace Galnoro.Mobile.Tests
             server.DisposeAsync().AsTask().Wait();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

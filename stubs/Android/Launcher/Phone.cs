@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Acr.UserDialogs;
 using Android.App;
@@ -53,7 +54,7 @@ namespace Galnoro.Launcher
         }
 
         /// <summary>
-        /// Seeds the settings ("key=value"; true/false and whole numbers are stored typed), then
+        /// Seeds the settings ("key=value", stored as text), then
         /// starts a fresh app from its launcher activity and returns its first screen.
         /// </summary>
         public string Start(params string[] settings)
@@ -61,12 +62,11 @@ namespace Galnoro.Launcher
             Application.ClearCurrent();
             UserDialogs.Reset();
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, null);
-            if (!CrossConnectivity.Current.IsConnected)
-                CrossConnectivity.SetConnected(true);
+            CrossConnectivity.SetConnected(true);
             foreach (var setting in settings)
             {
                 var pair = setting.Split('=', 2);
-                CrossSettings.Current.AddOrUpdateValue(pair[0], Typed(pair.Length > 1 ? pair[1] : string.Empty));
+                CrossSettings.Current.AddOrUpdateValue(pair[0], pair.Length > 1 ? pair[1] : string.Empty);
             }
             toastMark = uriMark = errorMark = 0;
             AndroidHost.Launch(Assembly.Load("Galnoro.Mobile.Droid"));
@@ -105,15 +105,6 @@ namespace Galnoro.Launcher
 
         public void Dispose() => looper?.Quit();
 
-        private static object Typed(string value)
-        {
-            if (bool.TryParse(value, out var flag))
-                return flag;
-            if (int.TryParse(value, NumberStyles.None, CultureInfo.InvariantCulture, out var number))
-                return number;
-            return value;
-        }
-
         /// <summary>Waits until the main thread has been idle for a while with no HTTP call open and
         /// no background work still queued (e.g. an SDK callback sent off the main thread).</summary>
         private void Settle()
@@ -151,7 +142,7 @@ namespace Galnoro.Launcher
             {
                 case "tap":
                     // "tap TEXT #N" takes the N-th of several with that text.
-                    var nth = System.Text.RegularExpressions.Regex.Match(argument, @"^(.+) #(\d+)$");
+                    var nth = Regex.Match(argument, @"^(.+) #(\d+)$");
                     var (wanted, skip) = nth.Success ? (nth.Groups[1].Value, int.Parse(nth.Groups[2].Value) - 1) : (argument, 0);
                     var target = screen.Taps.Where(t => string.Equals(t.Text, wanted, StringComparison.OrdinalIgnoreCase)).Skip(skip).FirstOrDefault().View
                         ?? screen.Taps.Where(t => t.Text?.Contains(wanted, StringComparison.OrdinalIgnoreCase) == true).Skip(skip).FirstOrDefault().View
@@ -237,12 +228,6 @@ namespace Galnoro.Launcher
                     return null;
                 case CarouselView carousel:
                     carousel.Position = row.Index;
-                    break;
-                case SelectableItemsView selectable when selectable.SelectionMode == SelectionMode.Single:
-                    selectable.SelectedItem = row.Row.BindingContext;
-                    break;
-                case SelectableItemsView selectable when selectable.SelectionMode == SelectionMode.Multiple:
-                    selectable.SelectedItems.Add(row.Row.BindingContext);
                     break;
             }
             return Tap((View)row.Row);

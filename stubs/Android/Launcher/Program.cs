@@ -4,8 +4,13 @@ using System.Collections.Generic;
 using Galnoro.Launcher;
 
 var settings = new List<string>();
-for (var i = 0; i + 1 < args.Length; i += 2)
+for (var i = 0; i < args.Length; i += 2)
 {
+    if (i + 1 == args.Length)
+    {
+        Console.Error.WriteLine($"{args[i]} needs a value");
+        return 2;
+    }
     switch (args[i])
     {
         case "--setting":
