@@ -60,7 +60,7 @@ namespace Android.Gms.Common.Apis
             {
             }
 
-            public Builder EnableAutoManage(AndroidX.Fragment.App.FragmentActivity activity, IOnConnectionFailedListener listener) => this;
+            public Builder EnableAutoManage(AndroidX.Fragment.App.FragmentActivity activity, int clientId, IOnConnectionFailedListener listener) => this;
 
             public Builder AddApi(Api api, Api.IApiOptionsHasOptions options) => this;
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Android.OS;
 using System.Threading.Tasks;
 using Galnoro.Mobile.Core.Exceptions;
 using Galnoro.Mobile.Core.Infraestructure;
@@ -109,7 +110,7 @@ namespace Galnoro.Mobile.Tests
         }
 
         [Fact]
-        public async Task LeagueWithoutGroupsShowsMatchdayButtons()
+        public async Task OneGroupKeyShowsMatchdaysAndAPhaseWithoutMatchesOpensBlocked()
         {
             using var app = TestApp.Start(signedInAs: "luis@example.com");
             var group = await ServiceRegister.Instance.Resolve<IGroupService>().GetById(1);
@@ -127,6 +128,35 @@ namespace Galnoro.Mobile.Tests
 
             bids.GroupChangedCommand.Execute("3");
             Assert.Equal(new[] { 9, 10, 11, 12 }, bids.Matches.Select(m => m.Id));
+
+            // Another league with one key keeps that key's matches, and the bar is built afresh
+            // when the first phase loads again.
+            group.League.GroupKeys = "A";
+            group.League.TournamentType = TournamentType.AmericaCup;
+            bids = (GroupDetailBidsViewModel)new GroupDetailBidsView().BindingContext;
+            await bids.InitializeAsync(group);
+            Assert.Equal(new[] { 1, 2, 5, 6, 9, 10 }, bids.Matches.Select(m => m.Id));
+            foreach (var phase in new[] { 1, 0 })
+            {
+                Looper.MainLooper.Send(() =>
+                {
+                    bids.SelectedPhase = bids.Phases[phase];
+                    bids.PhaseChangedCommand.Execute(null);
+                    return true;
+                });
+                Assert.DoesNotContain("[error]", app.Do("wait 0"));
+            }
+            Assert.Equal(new[] { "1", "2", "3" }, bids.StackGroups.Children.OfType<Xamarin.Forms.Button>().Select(b => b.Text));
+            Assert.Equal("1", bids.SelectedGroup);
+            Assert.Equal(6, bids.Matches.Count);
+
+            // A rounds group's phase with no matches yet opens blocked.
+            group.League.PhaseNames += ";Tercer puesto";
+            group.League.CurrentPhase = 4;
+            bids = (GroupDetailBidsViewModel)new GroupDetailBidsView().BindingContext;
+            await bids.InitializeAsync(group);
+            Assert.Empty(bids.Matches);
+            Assert.False(bids.CanShowBids);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Galnoro.Mobile.Core.Infraestructure;
 using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
+using Galnoro.Mobile.Core.ViewModels;
 using Xunit;
 
 namespace Galnoro.Mobile.Tests
@@ -112,6 +113,13 @@ namespace Galnoro.Mobile.Tests
             Assert.Contains("[dialog] Error: La fecha límite del podium solo se puede cambiar 3 veces", screen);
             Assert.DoesNotContain("[loading]", screen);
             Assert.Equal(DateTime.UtcNow.AddDays(3).Date, (await groups.GetById(1)).RewardsClosingDate.Date);
+
+            // A league with no awards configured gives the edit tab no award rows.
+            group = await groups.GetById(1);
+            group.League.Rewards = string.Empty;
+            var edit = ServiceRegister.Instance.Resolve<GroupDetailEditViewModel>();
+            await edit.InitializeAsync(group);
+            Assert.Empty(edit.Rewards);
         }
     }
 }

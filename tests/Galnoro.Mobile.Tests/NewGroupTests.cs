@@ -69,8 +69,13 @@ namespace Galnoro.Mobile.Tests
             app.Do("tap Siguiente");
             app.Do("item 1");
             app.Do("tap Siguiente");
+            // The search that a pause in typing starts fills the list on the main thread.
+            var search = Looper.MainLooper.Send(() => (SelectMatchViewModel)((NewGroupViewModel)Platform.PagesOnScreen(Application.Current).Last().BindingContext).CurrentPage.BindingContext);
+            var offMainThread = false;
+            search.Matches.CollectionChanged += (_, _) => offMainThread |= !Looper.MainLooper.IsCurrentThread;
             // Uruguay - Paraguay starts in 6 minutes, past the 15 minutes before it that bids close.
             Assert.Contains("#1 URU | VS | PAR", app.Do("type 1 uru"));
+            Assert.False(offMainThread);
             app.Do("item 1");
             app.Do("tap Siguiente");
             app.Do("toggle 1");

@@ -1,5 +1,8 @@
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using Galnoro.Mobile.Core.ViewModels;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -45,6 +48,26 @@ namespace Galnoro.Mobile.Tests
             var list = app.Do("tap Listo");
             Assert.Contains("[ListGroupsView]", list);
             Assert.DoesNotContain(Banner, list);
+        }
+
+        [Fact]
+        public void AnAnswerTheServerRefusesShowsWhyAndCanBeSentAgain()
+        {
+            using var app = StartAnswering();
+            app.Do("tap Contestar");
+            app.Do("item 1");
+            // Meanwhile the same account answers on another phone.
+            using (var client = app.SignIn("luis@example.com", out _))
+            {
+                var id = JObject.Parse(client.GetStringAsync(app.Url + "api/v1/trivias/active").Result)["id"];
+                client.PostAsync($"{app.Url}api/v1/trivias/{id}/answer", new StringContent("{\"selectedOption\":1}", Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+            }
+
+            var refused = app.Do("tap Enviar");
+            Assert.Contains("[dialog] Error: Ya respondiste esta trivia", refused);
+            Assert.DoesNotContain("[loading]", refused);
+            app.Do("ok");
+            Assert.Contains("[dialog] Error: Ya respondiste esta trivia", app.Do("tap Enviar"));
         }
 
         [Fact]

@@ -58,6 +58,14 @@ namespace Galnoro.Mobile.Droid.Renderer
         {
             base.OnElementChanged(e);
 
+            // The earlier element's button and callback are released before a new one is built.
+            if (e.OldElement != null)
+            {
+                e.OldElement.Clicked -= OnFacebookButtonClicked;
+                FbLoginbButton.UnregisterCallback(MainActivity.CallbackManager);
+                FbLoginbButton.Dispose();
+            }
+
             if (e.NewElement != null)
             {
                 FbLoginbButton = new Xamarin.Facebook.Login.Widget.LoginButton(TheContext)
@@ -77,13 +85,16 @@ namespace Galnoro.Mobile.Droid.Renderer
         }
 
         /// <summary>
-        /// The callback is unregistered before the native button is disposed. The flag makes
-        /// repeated calls do nothing.
+        /// The Forms button's click and the callback are unregistered before the native button is
+        /// disposed. The flag makes repeated calls do nothing.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing && !disposed)
             {
+                if (Element != null)
+                    Element.Clicked -= OnFacebookButtonClicked;
+
                 if (FbLoginbButton != null)
                 {
                     FbLoginbButton.UnregisterCallback(MainActivity.CallbackManager);
@@ -92,6 +103,8 @@ namespace Galnoro.Mobile.Droid.Renderer
 
                 disposed = true;
             }
+
+            base.Dispose(disposing);
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Galnoro.Mobile.Droid.Renderer;
 public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnectionCallbacks, global::Android.Gms.Common.Api.Internal.IConnectionCallbacks, GoogleApiClient.IOnConnectionFailedListener, global::Android.Gms.Common.Api.Internal.IOnConnectionFailedListener
 {
   private const int REQUESTCODE_LOGIN_BUTTON = 9001;
+  // An activity auto-manages one client per id, so each renderer takes the next one.
+  private static int nextClientId;
   private static GoogleLoginButtonRenderer Instance
   {
     get;
@@ -48,6 +50,8 @@ public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnec
   protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
   {
     base.OnElementChanged(e);
+    if (e.OldElement != null)
+      e.OldElement.Clicked -= new EventHandler(this.Handle_Click);
     if (e.NewElement == null)
       return;
     e.NewElement.Clicked += new EventHandler(this.Handle_Click);
@@ -72,15 +76,23 @@ public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnec
     GoogleSignInOptions gso = new GoogleSignInOptions.Builder(GoogleSignInOptions.DefaultSignIn).RequestIdToken(ConfigConstants.GoogleApiClientId).RequestEmail().Build();
     // Auto-manage needs the context to be a FragmentActivity; any other context throws on this
     // cast.
-    return new GoogleApiClient.Builder((global::Android.Content.Context) this.Context).EnableAutoManage((AndroidX.Fragment.App.FragmentActivity) this.Context, (GoogleApiClient.IOnConnectionFailedListener) this).AddApi(Auth.GOOGLE_SIGN_IN_API, (Api.IApiOptionsHasOptions) gso).AddConnectionCallbacks((GoogleApiClient.IConnectionCallbacks) this).Build();
+    return new GoogleApiClient.Builder((global::Android.Content.Context) this.Context).EnableAutoManage((AndroidX.Fragment.App.FragmentActivity) this.Context, GoogleLoginButtonRenderer.nextClientId++, (GoogleApiClient.IOnConnectionFailedListener) this).AddApi(Auth.GOOGLE_SIGN_IN_API, (Api.IApiOptionsHasOptions) gso).AddConnectionCallbacks((GoogleApiClient.IConnectionCallbacks) this).Build();
   }
 
   protected override void Dispose(bool disposing)
   {
+    if (disposing && this.Element != null)
+      this.Element.Clicked -= new EventHandler(this.Handle_Click);
     base.Dispose(disposing);
+    // The client is released once, and not from the finalizer.
+    if (!disposing || this.ApiClient == null)
+      return;
+    if (GoogleLoginButtonRenderer.Instance == this)
+      GoogleLoginButtonRenderer.Instance = (GoogleLoginButtonRenderer) null;
     // Auto-manage is released before disconnecting, using the same activity cast as at creation.
     this.ApiClient.StopAutoManage((AndroidX.Fragment.App.FragmentActivity) this.Context);
     this.ApiClient.Disconnect();
+    this.ApiClient = (GoogleApiClient) null;
   }
 
   /// <summary>

@@ -21,11 +21,13 @@ namespace Galnoro.Mobile.Droid.Services
     public class FirebaseService : FirebaseMessagingService
     {
         private readonly IAppCenterService appCenterService;
+        private readonly ILoggerService loggerService;
         public FirebaseService()
         {
             // Resolved once per service instance, so the install id source must be registered
             // before the first FCM event arrives.
             appCenterService = ServiceRegister.Instance.Resolve<IAppCenterService>();
+            loggerService = ServiceRegister.Instance.Resolve<ILoggerService>();
         }
 
         // FCM calls this whenever the token changes, so the hub registration is refreshed each
@@ -88,19 +90,28 @@ namespace Galnoro.Mobile.Droid.Services
         }
         private async void SendRegistrationToken(string token)
         {
-            var notificationHub = new NotificationHub(ConfigConstants.HubPath, ConfigConstants.NotificationHubConnectionString, this);
+            try
+            {
+                var notificationHub = new NotificationHub(ConfigConstants.HubPath, ConfigConstants.NotificationHubConnectionString, this);
 
-            // "default" reaches every device and "user:<install id>" targets this install alone.
-            var tags = new string[2];
-            tags[0] = "default";
+                // "default" reaches every device and "user:<install id>" targets this install alone.
+                var tags = new string[2];
+                tags[0] = "default";
 
-            var installId = await appCenterService.GetInstallIdAsync();
-            tags[1] = "user:" + installId.ToString();
+                var installId = await appCenterService.GetInstallIdAsync();
+                tags[1] = "user:" + installId.ToString();
 
-            Registration registration = notificationHub.Register(token, tags);
-            var hubRegistrationId = registration.PNSHandle;
+                Registration registration = notificationHub.Register(token, tags);
+                var hubRegistrationId = registration.PNSHandle;
 
-            notificationHub.RegisterTemplate(hubRegistrationId, "defaultTemplate", "{\"data\":{\"message\":\"Notification Hub test notification\"}}", "default");
+                // The template passes on the message that the backend sends.
+                notificationHub.RegisterTemplate(hubRegistrationId, "defaultTemplate", "{\"data\":{\"message\":\"$(message)\"}}", "default");
+            }
+            catch (System.Exception e)
+            {
+                // An unreachable hub is reported instead of ending the app.
+                loggerService.TrackError(e);
+            }
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Galnoro.Mobile.Core.Services
             {
                 new JsonPatchProperty() { Op = JsonOption.replace, Path = "/team1Goals", Value = team1Goals },
                 new JsonPatchProperty() { Op = JsonOption.replace, Path = "/team2Goals", Value = team2Goals },
-                new JsonPatchProperty() { Op = JsonOption.remove, Path = "/winnerTeamIdOnDraw", Value = winnerTeamIdOnDraw },
+                new JsonPatchProperty() { Op = JsonOption.replace, Path = "/winnerTeamIdOnDraw", Value = winnerTeamIdOnDraw },
             };
 
             await this.repository.PatchAsync(this.BaseApiUrl + id.ToString(), patch);

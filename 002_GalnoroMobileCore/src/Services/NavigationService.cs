@@ -158,7 +158,7 @@ namespace Galnoro.Mobile.Core.Services
         {
             // Unsubscribing first keeps repeated InitializeAsync calls from registering the
             // handler twice, which would navigate to the sign-in screen once per registration.
-            MessagingCenter.Unsubscribe<GenericRepository>(this, MessagingConstants.RequestUnauthorized);
+            MessagingCenter.Unsubscribe<GenericRepository, HttpResponseMessage>(this, MessagingConstants.RequestUnauthorized);
             MessagingCenter.Subscribe<GenericRepository, HttpResponseMessage>(this, MessagingConstants.RequestUnauthorized, async (GenericRepository repository, HttpResponseMessage response) =>
             {
                 // The user is cleared before navigating so the sign-in screen never sees a

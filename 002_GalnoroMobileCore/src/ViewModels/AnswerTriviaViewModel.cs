@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Galnoro.Mobile.Core.Constants;
 using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
+using Galnoro.Mobile.Core.Services.Extensions;
 using Xamarin.Forms;
 
 namespace Galnoro.Mobile.Core.ViewModels
@@ -256,8 +257,19 @@ namespace Galnoro.Mobile.Core.ViewModels
                         SelectedOption = SelectedOption.Option.Id
                     };
 
-                    await triviaService.AnswerTrivia(ActiveTrivia.Id, answerModel);
-                    await LoadCorrectAnswer();
+                    try
+                    {
+                        await triviaService.AnswerTrivia(ActiveTrivia.Id, answerModel);
+                        await LoadCorrectAnswer();
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failed send can be tried again.
+                        AlreadySentAnswer = false;
+                        dialogService.HideLoading();
+                        await dialogService.ShowDialogBadArgument(ex, "No fue posible enviar tu respuesta. Intenta de nuevo.");
+                        return;
+                    }
 
                     dialogService.HideLoading();
                 }

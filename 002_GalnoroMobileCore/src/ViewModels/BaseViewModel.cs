@@ -109,12 +109,12 @@ namespace Galnoro.Mobile.Core.ViewModels
         if (time > 0)
         {
           timer.Interval = time; 
-          // Elapsed fires on a thread-pool thread, not the UI thread. Stopping here keeps this
-          // auto-resetting timer from repeating.
+          // Elapsed fires on a thread-pool thread, not the UI thread. Stopping first keeps this
+          // auto-resetting timer from repeating, even when the action throws.
           timer.Elapsed += (sender, e) =>
           {
-            method();
             timer.Stop();
+            method();
           };
         }
         EventTimers.Add(eventName, timer);

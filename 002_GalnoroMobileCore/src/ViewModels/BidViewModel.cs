@@ -209,6 +209,10 @@ namespace Galnoro.Mobile.Core.ViewModels
             {
                 await dialogService.ShowDialogBadArgument(ex, "No fue posible guardar tu marcador. Intenta de nuevo.");
             }
+            catch (Exception ex)
+            {
+                await dialogService.ShowError(ex);
+            }
         }
 
         private async void CompareBid()

@@ -240,8 +240,8 @@ namespace Galnoro.Mobile.Core.ViewModels
                     await LoadBids();
 
                     // For round-based groups, the phase is blocked when its last match started
-                    // before the group itself was created.
-                    PhaseBlockedByCreationDate = Group.GroupType == GroupType.Rounds && Matches.Last().StartingDate < Group.StartingDate;
+                    // before the group itself was created; a phase with no matches yet is not.
+                    PhaseBlockedByCreationDate = Group.GroupType == GroupType.Rounds && Matches.LastOrDefault()?.StartingDate < Group.StartingDate;
                     // A later phase is treated as not started while its first match still has no
                     // Team1 assigned.
                     PhaseBlockedNotStarted = SelectedPhase.Id > 1 && Matches.FirstOrDefault()?.Team1 == null;
@@ -268,11 +268,14 @@ namespace Galnoro.Mobile.Core.ViewModels
 
         private void AddMatchDayToView()
         {
-            if (ShouldLoadMatchDay)
+            if (ShouldLoadMatchDay && matches.Any())
             {
                 // The matchday bar gets one button per number from the lowest to the highest
                 // matchday. For example, matchdays 3 to 5 give the buttons 3, 4 and 5, and 3 is
-                // preselected.
+                // preselected. The buttons of an earlier load go first; the label stays.
+                while (StackGroups.Children.Count > 1)
+                    StackGroups.Children.RemoveAt(1);
+
                 byte start = matches.Min(c => c.Matchday);
                 byte end = matches.Max(c => c.Matchday);
 
@@ -427,7 +430,9 @@ namespace Galnoro.Mobile.Core.ViewModels
                 else if (SelectedPhase.Id == 1 && keys.Length == 1)
                 {
                     // With one group key, the bar shows matchdays instead. Those buttons are added
-                    // by AddMatchDayToView once the matches are known.
+                    // by AddMatchDayToView once the matches are known; the matches are still those
+                    // of that one key.
+                    SelectedGroup = keys[0];
                     ShouldLoadMatchDay = true;
                 }
 
@@ -436,6 +441,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             else
             {
                 ShowGroupsBar = false;
+                ShouldLoadMatchDay = false;
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -247,10 +248,10 @@ namespace Galnoro.Mobile.Core.ViewModels
 
         private async Task LoadPoints()
         {
-            // League.Rewards is a ';'-separated list of reward ids, e.g. "1;4;7". int.Parse throws
-            // on an empty or non-numeric entry.
+            // League.Rewards is a ';'-separated list of reward ids, e.g. "1;4;7"; empty entries are
+            // skipped, and int.Parse throws on a non-numeric one.
             var availableRewards = Group.League.Rewards
-                .Split(';')
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(int.Parse)
                 .ToArray();
             var rewards = await rewardService.GetRewards(new RewardFilterModel() {GroupType = Group.GroupType});
@@ -334,10 +335,10 @@ namespace Galnoro.Mobile.Core.ViewModels
                 {
                     dialogService.HideLoading();
                     await dialogService.ShowDialogBadArgument(ex, "No fue posible actualizar los puntos del grupo");
+                    return;
                 }
 
-                // Group.Points is rebuilt from SelectedRewards even when the server call failed,
-                // so the local state can differ from the server.
+                // Group.Points is rebuilt from SelectedRewards once the server has saved the change.
                 Group.Points = SelectedRewards
                     .Select(c => new GroupPointModel()
                     {
@@ -374,7 +375,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                 case nameof(RewardsDate):
                 case nameof(RewardsTime):
                     // Both date parts save the one combined UTC closing date.
-                    value = Group.RewardsClosingDate.ToString();
+                    value = Group.RewardsClosingDate.ToString("o", CultureInfo.InvariantCulture);
                     fieldName = "rewardsClosingDate";
                     break;
                 default:

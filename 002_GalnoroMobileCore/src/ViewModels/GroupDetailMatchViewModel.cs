@@ -306,6 +306,12 @@ namespace Galnoro.Mobile.Core.ViewModels
                     await dialogService.ShowConfirm(mssg, "Error");
                     IsBusy = false;
                 }
+                catch (Exception e)
+                {
+                    dialogService.HideLoading();
+                    await dialogService.ShowError(e);
+                    IsBusy = false;
+                }
             }
         }
     }

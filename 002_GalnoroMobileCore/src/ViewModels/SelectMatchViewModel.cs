@@ -188,15 +188,18 @@ namespace Galnoro.Mobile.Core.ViewModels
         }
 
         /// <summary>
-        /// Runs on a timer thread, not the UI thread; the timer is stopped first so one pause gives
-        /// a single search.
+        /// Runs on a timer thread, so the search itself is moved to the UI thread; the timer is
+        /// stopped first so one pause gives a single search.
         /// </summary>
-        private async void TimeSearch_Elapsed(object sender, ElapsedEventArgs e)
+        private void TimeSearch_Elapsed(object sender, ElapsedEventArgs e)
         {
             TimerSearch.Stop();
-            Filter.TeamName = SearchText;
-            Filter.Page = 0;
-            await LoadMatches();
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                Filter.TeamName = SearchText;
+                Filter.Page = 0;
+                await LoadMatches();
+            });
         }
     }
 }

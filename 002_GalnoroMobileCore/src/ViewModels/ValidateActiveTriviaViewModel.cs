@@ -107,6 +107,8 @@ namespace Galnoro.Mobile.Core.ViewModels
                 IsVisible = !CheckActiveTrivia.AlreadySeen;
                 if (IsVisible)
                 {
+                    // A banner closed for an earlier trivia may show again.
+                    ForceClose = false;
                     StartTimerTrivia();
                 }
             }
