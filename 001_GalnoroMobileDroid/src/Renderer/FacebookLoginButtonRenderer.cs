@@ -93,7 +93,9 @@ namespace Galnoro.Mobile.Droid.Renderer
             if (disposing && !disposed)
             {
                 if (Element != null)
+                {
                     Element.Clicked -= OnFacebookButtonClicked;
+                }
 
                 if (FbLoginbButton != null)
                 {

@@ -1,5 +1,4 @@
 using Galnoro.Mobile.Core.Constants;
-using Galnoro.Mobile.Core.Exceptions;
 using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Core.Services;
 using Galnoro.Mobile.Core.Services.Extensions;
@@ -205,13 +204,9 @@ namespace Galnoro.Mobile.Core.ViewModels
                 analyticsService.Track(AnalyticsConstants.BidSaved);
                 dialogService.ShowToast("Marcador guardado");
             }
-            catch (GalnoroException ex)
-            {
-                await dialogService.ShowDialogBadArgument(ex, "No fue posible guardar tu marcador. Intenta de nuevo.");
-            }
             catch (Exception ex)
             {
-                await dialogService.ShowError(ex);
+                await dialogService.ShowDialogBadArgument(ex, "No fue posible guardar tu marcador. Intenta de nuevo.");
             }
         }
 

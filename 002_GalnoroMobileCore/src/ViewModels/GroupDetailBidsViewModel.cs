@@ -274,7 +274,9 @@ namespace Galnoro.Mobile.Core.ViewModels
                 // matchday. For example, matchdays 3 to 5 give the buttons 3, 4 and 5, and 3 is
                 // preselected. The buttons of an earlier load go first; the label stays.
                 while (StackGroups.Children.Count > 1)
+                {
                     StackGroups.Children.RemoveAt(1);
+                }
 
                 byte start = matches.Min(c => c.Matchday);
                 byte end = matches.Max(c => c.Matchday);
