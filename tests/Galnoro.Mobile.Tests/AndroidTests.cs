@@ -20,7 +20,7 @@ namespace Galnoro.Mobile.Tests
 {
     /// <summary>
     /// The Android head's own jobs on the phone stand-in: its renderers and effect on the app's
-    /// pages (J20), the social sign-in SDKs (J3) and push (J21).
+    /// pages, the social sign-in SDKs and push.
     /// </summary>
     public class AndroidTests
     {

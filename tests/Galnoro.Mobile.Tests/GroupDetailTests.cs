@@ -13,7 +13,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// J12, J13 and J17: a group's page and its tabs, the bids tab, and the one-match group.
+    /// A group's page and its tabs, the bids tab, and the one-match group.
     /// </summary>
     public class GroupDetailTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// J14 and J16: a group's members, their points, invitations and removals; the info and edit
+    /// A group's members, their points, invitations and removals; the info and edit
     /// tabs.
     /// </summary>
     public class MembersTests

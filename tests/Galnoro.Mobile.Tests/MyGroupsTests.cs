@@ -11,7 +11,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// My groups (J8, J19 for the list) and the rate prompt (J9), from the app's start.
+    /// My groups and the rate prompt, from the app's start.
     /// </summary>
     public class MyGroupsTests
     {

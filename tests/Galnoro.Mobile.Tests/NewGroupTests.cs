@@ -10,7 +10,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// The new group wizard from the menu's "Crear polla" to the new group on the server (J11).
+    /// The new group wizard from the menu's "Crear polla" to the new group on the server.
     /// </summary>
     public class NewGroupTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// J15: a member's award picks, saved to the server, compared with the others', locked after
+    /// A member's award picks, saved to the server, compared with the others', locked after
     /// the podium date.
     /// </summary>
     public class RewardsTests

@@ -12,7 +12,7 @@ namespace Galnoro.Mobile.Tests
 {
     /// <summary>
     /// Sign-in page, site choice, sign-up, social sign-in, first-run help, menu and sign-out, each
-    /// from the app's start (J2-J7).
+    /// from the app's start.
     /// </summary>
     public class SignInTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// J1 and J18: the app started through MainActivity, and a session the server no longer
+    /// The app started through MainActivity, and a session the server no longer
     /// accepts.
     /// </summary>
     public class StartTests

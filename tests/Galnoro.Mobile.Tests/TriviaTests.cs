@@ -9,7 +9,7 @@ using Xunit;
 namespace Galnoro.Mobile.Tests
 {
     /// <summary>
-    /// The seed's active trivia from the My groups banner (J10).
+    /// The seed's active trivia from the My groups banner.
     /// </summary>
     public class TriviaTests
     {
