@@ -39,7 +39,7 @@ namespace Galnoro.Mobile.Droid
         {
             base.OnActivityResult(requestCode, resultCode, data);
             CallbackManager.OnActivityResult(requestCode, (int)resultCode, data);
-            GoogleLoginButtonRenderer.CreateCallBack(requestCode, data);
+            GoogleLoginButtonRenderer.HandleActivityResult(requestCode, data);
         }
     }
 }

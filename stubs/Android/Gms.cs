@@ -13,20 +13,6 @@ namespace Android.Gms.Common
     }
 }
 
-namespace Android.Gms.Common.Api.Internal
-{
-    public interface IConnectionCallbacks
-    {
-        void OnConnected(Bundle connectionHint);
-        void OnConnectionSuspended(int cause);
-    }
-
-    public interface IOnConnectionFailedListener
-    {
-        void OnConnectionFailed(ConnectionResult result);
-    }
-}
-
 namespace Android.Gms.Common.Apis
 {
     public class Api : Java.Lang.Object
@@ -46,12 +32,15 @@ namespace Android.Gms.Common.Apis
         {
         }
 
-        public interface IConnectionCallbacks : Android.Gms.Common.Api.Internal.IConnectionCallbacks
+        public interface IConnectionCallbacks
         {
+            void OnConnected(Bundle connectionHint);
+            void OnConnectionSuspended(int cause);
         }
 
-        public interface IOnConnectionFailedListener : Android.Gms.Common.Api.Internal.IOnConnectionFailedListener
+        public interface IOnConnectionFailedListener
         {
+            void OnConnectionFailed(ConnectionResult result);
         }
 
         public class Builder : Java.Lang.Object

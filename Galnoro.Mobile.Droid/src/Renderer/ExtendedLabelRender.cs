@@ -27,11 +27,10 @@ namespace Galnoro.Mobile.Droid.Renderer
             base.OnElementChanged(e);
 
             var view = (ExtendedLabel)Element;
-            var control = Control;
 
             // On first attach, flags are only added. A false property leaves the TextView's own
             // flags untouched.
-            UpdateUi(view, control);
+            UpdateUi(view, Control);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -44,17 +43,17 @@ namespace Galnoro.Mobile.Droid.Renderer
             {
                 // FakeBoldText thickens the glyphs without switching typeface. Clearing uses a
                 // mask, so the other style bits survive.
-                Control.PaintFlags = view.IsBold ? Control.PaintFlags | PaintFlags.FakeBoldText : Control.PaintFlags &= ~PaintFlags.FakeBoldText;
+                Control.PaintFlags = view.IsBold ? Control.PaintFlags | PaintFlags.FakeBoldText : Control.PaintFlags & ~PaintFlags.FakeBoldText;
             }
 
             if (e.PropertyName == ExtendedLabel.IsUnderlineProperty.PropertyName)
             {
-                Control.PaintFlags = view.IsUnderline ? Control.PaintFlags | PaintFlags.UnderlineText : Control.PaintFlags &= ~PaintFlags.UnderlineText;
+                Control.PaintFlags = view.IsUnderline ? Control.PaintFlags | PaintFlags.UnderlineText : Control.PaintFlags & ~PaintFlags.UnderlineText;
             }
 
             if (e.PropertyName == ExtendedLabel.IsStrikeThroughProperty.PropertyName)
             {
-                Control.PaintFlags = view.IsStrikeThrough ? Control.PaintFlags | PaintFlags.StrikeThruText : Control.PaintFlags &= ~PaintFlags.StrikeThruText;
+                Control.PaintFlags = view.IsStrikeThrough ? Control.PaintFlags | PaintFlags.StrikeThruText : Control.PaintFlags & ~PaintFlags.StrikeThruText;
             }
         }
 

@@ -18,7 +18,7 @@ namespace Galnoro.Mobile.Droid.Renderer
         private bool disposed;
         private readonly Context TheContext;
 
-        public LoginButton FbLoginbButton { get; set; }
+        public LoginButton FbLoginButton { get; set; }
 
         public FacebookLoginButtonRenderer(Context ctx) : base(ctx)
         {
@@ -62,26 +62,26 @@ namespace Galnoro.Mobile.Droid.Renderer
             if (e.OldElement != null)
             {
                 e.OldElement.Clicked -= OnFacebookButtonClicked;
-                FbLoginbButton.UnregisterCallback(MainActivity.CallbackManager);
-                FbLoginbButton.Dispose();
+                FbLoginButton.UnregisterCallback(MainActivity.CallbackManager);
+                FbLoginButton.Dispose();
             }
 
             if (e.NewElement != null)
             {
-                FbLoginbButton = new Xamarin.Facebook.Login.Widget.LoginButton(TheContext)
+                FbLoginButton = new Xamarin.Facebook.Login.Widget.LoginButton(TheContext)
                 {
                     LoginBehavior = Xamarin.Facebook.Login.LoginBehavior.NativeWithFallback,
                 };
-                FbLoginbButton.SetReadPermissions("public_profile", "email");
+                FbLoginButton.SetReadPermissions("public_profile", "email");
                 // Results reach this callback only through MainActivity.CallbackManager.
-                FbLoginbButton.RegisterCallback(MainActivity.CallbackManager, new MyFacebookCallback(Element as FacebookLoginButton));
+                FbLoginButton.RegisterCallback(MainActivity.CallbackManager, new MyFacebookCallback(Element as FacebookLoginButton));
                 e.NewElement.Clicked += OnFacebookButtonClicked;
             }
         }
 
         void OnFacebookButtonClicked(object sender, System.EventArgs e)
         {
-            FbLoginbButton.PerformClick();
+            FbLoginButton.PerformClick();
         }
 
         /// <summary>
@@ -97,10 +97,10 @@ namespace Galnoro.Mobile.Droid.Renderer
                     Element.Clicked -= OnFacebookButtonClicked;
                 }
 
-                if (FbLoginbButton != null)
+                if (FbLoginButton != null)
                 {
-                    FbLoginbButton.UnregisterCallback(MainActivity.CallbackManager);
-                    FbLoginbButton.Dispose();
+                    FbLoginButton.UnregisterCallback(MainActivity.CallbackManager);
+                    FbLoginButton.Dispose();
                 }
 
                 disposed = true;

@@ -12,11 +12,10 @@ using Galnoro.Mobile.Core.Models;
 using Galnoro.Mobile.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-#nullable disable
 [assembly: ExportRenderer(typeof (GoogleLoginButton), typeof (GoogleLoginButtonRenderer))]
 namespace Galnoro.Mobile.Droid.Renderer;
 
-public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnectionCallbacks, global::Android.Gms.Common.Api.Internal.IConnectionCallbacks, GoogleApiClient.IOnConnectionFailedListener, global::Android.Gms.Common.Api.Internal.IOnConnectionFailedListener
+public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnectionCallbacks, GoogleApiClient.IOnConnectionFailedListener
 {
   private const int REQUESTCODE_LOGIN_BUTTON = 9001;
   // An activity auto-manages one client per id, so each renderer takes the next one.
@@ -51,21 +50,21 @@ public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnec
   {
     base.OnElementChanged(e);
     if (e.OldElement != null)
-      e.OldElement.Clicked -= new EventHandler(this.Handle_Click);
+      e.OldElement.Clicked -= this.Handle_Click;
     if (e.NewElement == null)
       return;
-    e.NewElement.Clicked += new EventHandler(this.Handle_Click);
+    e.NewElement.Clicked += this.Handle_Click;
   }
 
   private void Handle_Click(object sender, EventArgs e)
   {
-    // The result arrives later through the static CreateCallBack with no renderer reference, so
-    // the clicked renderer is stored here; the last button clicked receives the result.
+    // The result arrives later through the static HandleActivityResult with no renderer reference,
+    // so the clicked renderer is stored here; the last button clicked receives the result.
     GoogleLoginButtonRenderer.Instance = this;
     // Clearing the earlier session makes the account chooser appear again instead of silently
     // reusing the previous account.
-    Android.Gms.Auth.Api.Auth.GoogleSignInApi.SignOut(this.ApiClient);
-    Intent signInIntent = Android.Gms.Auth.Api.Auth.GoogleSignInApi.GetSignInIntent(this.ApiClient);
+    Auth.GoogleSignInApi.SignOut(this.ApiClient);
+    Intent signInIntent = Auth.GoogleSignInApi.GetSignInIntent(this.ApiClient);
     ((Activity) this.Context).StartActivityForResult(signInIntent, REQUESTCODE_LOGIN_BUTTON);
   }
 
@@ -76,30 +75,30 @@ public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnec
     GoogleSignInOptions gso = new GoogleSignInOptions.Builder(GoogleSignInOptions.DefaultSignIn).RequestIdToken(ConfigConstants.GoogleApiClientId).RequestEmail().Build();
     // Auto-manage needs the context to be a FragmentActivity; any other context throws on this
     // cast.
-    return new GoogleApiClient.Builder((global::Android.Content.Context) this.Context).EnableAutoManage((AndroidX.Fragment.App.FragmentActivity) this.Context, GoogleLoginButtonRenderer.nextClientId++, (GoogleApiClient.IOnConnectionFailedListener) this).AddApi(Auth.GOOGLE_SIGN_IN_API, (Api.IApiOptionsHasOptions) gso).AddConnectionCallbacks((GoogleApiClient.IConnectionCallbacks) this).Build();
+    return new GoogleApiClient.Builder(this.Context).EnableAutoManage((AndroidX.Fragment.App.FragmentActivity) this.Context, GoogleLoginButtonRenderer.nextClientId++, this).AddApi(Auth.GOOGLE_SIGN_IN_API, gso).AddConnectionCallbacks(this).Build();
   }
 
   protected override void Dispose(bool disposing)
   {
     if (disposing && this.Element != null)
-      this.Element.Clicked -= new EventHandler(this.Handle_Click);
+      this.Element.Clicked -= this.Handle_Click;
     base.Dispose(disposing);
     // The client is released once, and not from the finalizer.
     if (!disposing || this.ApiClient == null)
       return;
     if (GoogleLoginButtonRenderer.Instance == this)
-      GoogleLoginButtonRenderer.Instance = (GoogleLoginButtonRenderer) null;
+      GoogleLoginButtonRenderer.Instance = null;
     // Auto-manage is released before disconnecting, using the same activity cast as at creation.
     this.ApiClient.StopAutoManage((AndroidX.Fragment.App.FragmentActivity) this.Context);
     this.ApiClient.Disconnect();
-    this.ApiClient = (GoogleApiClient) null;
+    this.ApiClient = null;
   }
 
   /// <summary>
   /// Expected to be called from the activity's result handler; this renderer cannot receive
   /// activity results itself.
   /// </summary>
-  public static void CreateCallBack(int requestCode, Intent data)
+  public static void HandleActivityResult(int requestCode, Intent data)
   {
     // Results for other request codes belong to other activity flows and are ignored.
     if (requestCode != REQUESTCODE_LOGIN_BUTTON)
@@ -110,7 +109,7 @@ public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnec
 
   private static void HandleSignInResult(GoogleSignInResult result)
   {
-    GoogleLoginButton googleLoginButton = (GoogleLoginButton) null;
+    GoogleLoginButton googleLoginButton = null;
     // Without an earlier click there is no button, so the result is dropped.
     if (GoogleLoginButtonRenderer.Instance != null)
       googleLoginButton = (GoogleLoginButton) GoogleLoginButtonRenderer.Instance.Element;
@@ -123,12 +122,12 @@ public class GoogleLoginButtonRenderer : ButtonRenderer, GoogleApiClient.IConnec
         Token = signInAccount.IdToken
       };
       if (googleLoginButton != null)
-        ((Command) googleLoginButton.OnSuccess)?.Execute((object) externalLoginResponse);
+        googleLoginButton.OnSuccess?.Execute(externalLoginResponse);
     }
     else
     {
       // The error handler receives the account object, which may be null on failure.
-      googleLoginButton?.OnError?.Execute((object) signInAccount);
+      googleLoginButton?.OnError?.Execute(signInAccount);
     }
   }
 }

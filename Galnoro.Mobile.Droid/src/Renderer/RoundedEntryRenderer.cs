@@ -55,8 +55,8 @@ namespace Galnoro.Mobile.Droid.Renderer
                 if (!entry.DisableDefaultPadding)
                 {
                     // Horizontal padding is 3 dp, but vertical padding is a fixed 15 pixels.
-                    Control.SetPadding((int)DpToPixels(Context, Convert.ToSingle(3)),
-                                   15, (int)DpToPixels(Context, Convert.ToSingle(3)), 15);
+                    Control.SetPadding((int)DpToPixels(Context, 3),
+                                   15, (int)DpToPixels(Context, 3), 15);
                 }
             }
         }

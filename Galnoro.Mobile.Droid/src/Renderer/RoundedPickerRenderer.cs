@@ -30,7 +30,6 @@ namespace Galnoro.Mobile.Droid.Renderer
 
             if (e.NewElement != null)
             {
-                var baseElement = (RoundedPicker)Element;
                 // The drawable replaces the native underline and draws the arrow. Padding is then
                 // 7 dp sideways and 13 dp vertically.
                 Control.SetBackground(ResourceManager.GetDrawable(context, "shape_picker_arrow.xml"));

@@ -102,10 +102,10 @@ namespace Galnoro.Mobile.Droid.Services
                 tags[1] = "user:" + installId.ToString();
 
                 Registration registration = notificationHub.Register(token, tags);
-                var hubRegistrationId = registration.PNSHandle;
+                var pnsHandle = registration.PNSHandle;
 
                 // The template passes on the message that the backend sends.
-                notificationHub.RegisterTemplate(hubRegistrationId, "defaultTemplate", "{\"data\":{\"message\":\"$(message)\"}}", "default");
+                notificationHub.RegisterTemplate(pnsHandle, "defaultTemplate", "{\"data\":{\"message\":\"$(message)\"}}", "default");
             }
             catch (System.Exception e)
             {
