@@ -4,10 +4,6 @@ namespace Galnoro.Mobile.Core.Constants
 {
     public static class ApiConstants
     {
-        static ApiConstants()
-        {
-        }
-
         /// <summary>
         /// This stays null until something assigns it at runtime.
         /// </summary>

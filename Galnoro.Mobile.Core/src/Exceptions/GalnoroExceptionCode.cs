@@ -7,7 +7,7 @@ namespace Galnoro.Mobile.Core.Exceptions
     public enum GalnoroExceptionCode
     {
         BadRequestException,
-        ForbidenException,
+        ForbiddenException,
         UnauthorizedException,
         RequestException,
         InvalidView,

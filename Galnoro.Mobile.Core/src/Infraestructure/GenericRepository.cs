@@ -151,7 +151,7 @@ namespace Galnoro.Mobile.Core.Infraestructure
                 case HttpStatusCode.Unauthorized:
                     return GalnoroExceptionCode.UnauthorizedException;
                 case HttpStatusCode.Forbidden:
-                    return GalnoroExceptionCode.ForbidenException;
+                    return GalnoroExceptionCode.ForbiddenException;
                 default:
                     return GalnoroExceptionCode.RequestException;
             }

@@ -49,7 +49,7 @@ namespace Galnoro.Mobile.Core.Services
             string url = $"{BaseApiUrl}{groupId}/users/{userId}/";
             // Null and false both leave the query string off. Only an explicit true adds
             // includeTeams.
-            if (includeTeams != null && includeTeams == true)
+            if (includeTeams == true)
             {
                 url += "?includeTeams=true";
             }

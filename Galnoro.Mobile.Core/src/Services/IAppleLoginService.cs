@@ -8,8 +8,8 @@ namespace Galnoro.Mobile.Core.Services
         bool IsEnabled { get; }
 
         /// <summary>
-        /// OnError defaults to null, so callers need not pass a handler.
+        /// onError defaults to null, so callers need not pass a handler.
         /// </summary>
-        Task<string> SignInAsync(Action<string> OnError = null);
+        Task<string> SignInAsync(Action<string> onError = null);
     }
 }

@@ -11,7 +11,7 @@ namespace Galnoro.Mobile.Core.Services
         /// </summary>
         Task<ActiveTriviaCheckModel> CheckActiveTrivia();
         Task<ActiveTriviaModel> GetActiveTrivia();
-        Task<CorrectAnswerModel> GetCorectAnswerTrivia();
+        Task<CorrectAnswerModel> GetCorrectAnswerTrivia();
         Task AnswerTrivia(int triviaId, AnswerTriviaModel model);
     }
 }

@@ -28,7 +28,7 @@ namespace Galnoro.Mobile.Core.Services
             return await repository.GetAsync<ActiveTriviaModel>(BaseApiUrl + "active");
         }
 
-        public async Task<CorrectAnswerModel> GetCorectAnswerTrivia()
+        public async Task<CorrectAnswerModel> GetCorrectAnswerTrivia()
         {
             return await repository.GetAsync<CorrectAnswerModel>(BaseApiUrl + "active/correctAnswer");
         }

@@ -291,12 +291,12 @@ namespace Galnoro.Mobile.Core.ViewModels
         {
             if (SelectedOption != null)
             {
-                var correctAnswer = await triviaService.GetCorectAnswerTrivia();
-                SelectedOption.BackColor = GetAnsweredBackColor(SelectedOption.Option.Id == correctAnswer.Id);
-                SelectedOption.TextColor = GetAnsweredTextColor(SelectedOption.Option.Id == correctAnswer.Id);
-                SelectedOption.Icon = GetAnsweredIcon(SelectedOption.Option.Id == correctAnswer.Id);
-                AnswerDescription = correctAnswer.Description;
-                CorrectAnswer = correctAnswer.Text;
+                var answer = await triviaService.GetCorrectAnswerTrivia();
+                SelectedOption.BackColor = GetAnsweredBackColor(SelectedOption.Option.Id == answer.Id);
+                SelectedOption.TextColor = GetAnsweredTextColor(SelectedOption.Option.Id == answer.Id);
+                SelectedOption.Icon = GetAnsweredIcon(SelectedOption.Option.Id == answer.Id);
+                AnswerDescription = answer.Description;
+                CorrectAnswer = answer.Text;
             }
             // The answer button is swapped for the finish button even when no option was chosen.
             IsVisibleToAnswer = false;

@@ -72,9 +72,9 @@ namespace Galnoro.Mobile.Core.ViewModels
       }
     }
 
-    public virtual Task DisapearingAsync() => Task.FromResult(false);
+    public virtual Task DisappearingAsync() => Task.FromResult(false);
 
-    public virtual Task ApearingAsync() => Task.FromResult(false);
+    public virtual Task AppearingAsync() => Task.FromResult(false);
     #endregion
 
     protected void OnPropertyChanged([CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

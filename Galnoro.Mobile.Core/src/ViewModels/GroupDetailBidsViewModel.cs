@@ -191,7 +191,7 @@ namespace Galnoro.Mobile.Core.ViewModels
 
             // This must run before LoadMatches. It sets SelectedGroup and ShouldLoadMatchDay, and
             // LoadMatches reads both of them.
-            AddGroupButtonts();
+            AddGroupButtons();
             await LoadMatches();
 
             dialogService.HideLoading();
@@ -290,7 +290,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                         SelectedGroup = key;
                     }
 
-                    StackGroups.Children.Add(GetLabel(key, i == start));
+                    StackGroups.Children.Add(CreateGroupButton(key, i == start));
                 }
 
                 GruposLabelText = "Fecha";
@@ -404,7 +404,7 @@ namespace Galnoro.Mobile.Core.ViewModels
             await navigationService.NavigateToModalAsync<PositionsTableView>(filter);
         }
 
-        private void AddGroupButtonts()
+        private void AddGroupButtons()
         {
             string[] keys = Group.League.GroupKeys.Split(new[] { ';' });
 
@@ -424,7 +424,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                             SelectedGroup = key;
                         }
 
-                        StackGroups.Children.Add(GetLabel(key, i == 0));
+                        StackGroups.Children.Add(CreateGroupButton(key, i == 0));
                     }
 
                     GruposLabelText = "Grupo";
@@ -451,7 +451,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         /// Builds one selectable button in the groups bar. Its key goes to GroupChangedCommand, and
         /// the selection is shown through the background colour.
         /// </summary>
-        private Button GetLabel(string groupKey, bool selected)
+        private Button CreateGroupButton(string groupKey, bool selected)
         {
             var button = new Button()
             {
@@ -471,7 +471,7 @@ namespace Galnoro.Mobile.Core.ViewModels
 
             // This resets every sibling to the unselected colour and then marks the clicked one,
             // using the same two colours as the initial state.
-            button.Clicked += new EventHandler((sender, e) =>
+            button.Clicked += (sender, e) =>
             {
                 foreach (var child in StackGroups.Children)
                 {
@@ -479,7 +479,7 @@ namespace Galnoro.Mobile.Core.ViewModels
                 }
 
                 (sender as Button).BackgroundColor = Color.FromHex("#f3f5fa");
-            });
+            };
 
             return button;
         }
@@ -488,7 +488,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         {
             // The group buttons are re-evaluated before loading, because the filter in LoadMatches
             // depends on the phase and group they set.
-            AddGroupButtonts();
+            AddGroupButtons();
 
             await LoadMatches();
         }

@@ -112,7 +112,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         public bool IsShowingRewardsDate
         {
             get => isShowingRewardsDate;
-            set => SetValue(ref isShowingRewardsDate, value, nameof(IsShowingRewardsDate), false, null, 300);
+            set => SetValue(ref isShowingRewardsDate, value, nameof(IsShowingRewardsDate));
         }
 
         public int MinutesBeforeSavingBid
@@ -174,13 +174,13 @@ namespace Galnoro.Mobile.Core.ViewModels
         public bool GroupAlreadyStarted
         {
             get => groupAlreadyStarted;
-            set => SetValue(ref groupAlreadyStarted, value, nameof(GroupAlreadyStarted), false, null, 300);
+            set => SetValue(ref groupAlreadyStarted, value, nameof(GroupAlreadyStarted));
         }
 
         public bool CanEditRewards
         {
             get => canEditRewards;
-            set => SetValue(ref canEditRewards, value, nameof(CanEditRewards), false, null, 300);
+            set => SetValue(ref canEditRewards, value, nameof(CanEditRewards));
         }
 
 
@@ -259,20 +259,20 @@ namespace Galnoro.Mobile.Core.ViewModels
             // league.
             foreach (var reward in rewards.Where(c => availableRewards.Contains(c.Id)).ToArray())
             {
-                var currectPoint = Group.Points.FirstOrDefault(c => c.Reward?.Id == reward.Id);
+                var currentPoint = Group.Points.FirstOrDefault(c => c.Reward?.Id == reward.Id);
                 var singleReward = new SingleSelectedRewardViewModel()
                 {
                     Reward = reward,
-                    Value = currectPoint?.Points.ToString(),
-                    IsChecked = currectPoint != null,
+                    Value = currentPoint?.Points.ToString(),
+                    IsChecked = currentPoint != null,
                     RewardChanged = RewardChanged,
                     IsEnabled = CanEditRewards,
-                    TextEnabled = CanEditRewards && currectPoint != null
+                    TextEnabled = CanEditRewards && currentPoint != null
                 };
                 // SelectedRewards starts with the group's current points, so RewardChanged replaces
                 // or removes them.
-                if (currectPoint != null)
-                    SelectedRewards.Add(currectPoint);
+                if (currentPoint != null)
+                    SelectedRewards.Add(currentPoint);
                 Rewards.Add(singleReward);
             }
 

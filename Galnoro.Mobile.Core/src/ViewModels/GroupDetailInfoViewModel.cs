@@ -34,13 +34,13 @@ namespace Galnoro.Mobile.Core.ViewModels
         public bool IsShowingRewardsDate
         {
             get => isShowingRewardsDate;
-            set => SetValue(ref isShowingRewardsDate, value, nameof(IsShowingRewardsDate), false, null, 300);
+            set => SetValue(ref isShowingRewardsDate, value, nameof(IsShowingRewardsDate));
         }
 
         public string RewardsDate
         {
             get => rewardsDate;
-            set => SetValue(ref rewardsDate, value, nameof(RewardsDate), false, null, 300);
+            set => SetValue(ref rewardsDate, value, nameof(RewardsDate));
         }
 
         public GroupModel Group { get; set; }
@@ -49,19 +49,19 @@ namespace Galnoro.Mobile.Core.ViewModels
         public int ListHeight
         {
             get => listHeight;
-            set => SetValue(ref listHeight, value, nameof(ListHeight), false, null, 300);
+            set => SetValue(ref listHeight, value, nameof(ListHeight));
         }
 
         public string Description
         {
             get => description;
-            set => SetValue(ref description, value, nameof(Description), false, null, 300);
+            set => SetValue(ref description, value, nameof(Description));
         }
 
         public int MinutesBeforeSavingBid
         {
             get => minutesBeforeSavingBid;
-            set => SetValue(ref minutesBeforeSavingBid, value, nameof(MinutesBeforeSavingBid), false, null, 300);
+            set => SetValue(ref minutesBeforeSavingBid, value, nameof(MinutesBeforeSavingBid));
         }
 
         public override Task InitializeAsync(object parameter)

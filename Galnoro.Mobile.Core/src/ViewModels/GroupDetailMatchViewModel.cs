@@ -53,11 +53,11 @@ namespace Galnoro.Mobile.Core.ViewModels
         #endregion Attributes
 
 
-        #region Propertys
+        #region Properties
 
         public ObservableCollection<GroupUserModel> Users { get; set; } = new ObservableCollection<GroupUserModel>();
 
-        #endregion Propertys
+        #endregion Properties
 
         #region Constructors
         
@@ -290,9 +290,9 @@ namespace Galnoro.Mobile.Core.ViewModels
                     string mssg = string.Empty;
                     switch (p.Code)
                     {
-                        // Code 0 reads ApiError.Message without a null check, unlike the default
-                        // branch.
-                        case 0:
+                        // A bad request reads ApiError.Message without a null check, unlike the
+                        // default branch.
+                        case GalnoroExceptionCode.BadRequestException:
                             mssg = p.ApiError.Message;
                             break;
                         default:

@@ -69,19 +69,19 @@ namespace Galnoro.Mobile.Core.ViewModels
             }
         }
 
-        public override Task ApearingAsync()
+        public override Task AppearingAsync()
         {
             MessagingCenter.Unsubscribe<GroupDetailTabsViewModel, DetailTabType>(this, MessagingConstants.GroupDetailTabChanged);
             MessagingCenter.Subscribe<GroupDetailTabsViewModel, DetailTabType>(this, MessagingConstants.GroupDetailTabChanged, async (sender, tab) => await ShowTab(tab));
 
-            return base.ApearingAsync();
+            return base.AppearingAsync();
         }
 
-        public override Task DisapearingAsync()
+        public override Task DisappearingAsync()
         {
             MessagingCenter.Unsubscribe<GroupDetailTabsViewModel, DetailTabType>(this, MessagingConstants.GroupDetailTabChanged);
 
-            return base.DisapearingAsync();
+            return base.DisappearingAsync();
         }
 
         public async Task ShowTab(DetailTabType tab)

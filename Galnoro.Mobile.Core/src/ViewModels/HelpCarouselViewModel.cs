@@ -39,7 +39,7 @@ namespace Galnoro.Mobile.Core.ViewModels
 
         #region Properties
 
-        public IList<HelpSlide> Monkeys { get; } = new List<HelpSlide>
+        public IList<HelpSlide> Slides { get; } = new List<HelpSlide>
         {
             new HelpSlide
             {

@@ -37,11 +37,11 @@ namespace Galnoro.Mobile.Core.ViewModels
         /// </summary>
         public override async Task InitializeAsync(object parameter)
         {
-            var leagues = (NewGroupModel)parameter;
+            var group = (NewGroupModel)parameter;
 
-            if (leagues.League != null)
+            if (group.League != null)
             {
-                SelectedLeague = leagues.League;
+                SelectedLeague = group.League;
             }
 
             dialogService.ShowLoading();

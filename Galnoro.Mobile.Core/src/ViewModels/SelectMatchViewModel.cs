@@ -120,13 +120,12 @@ namespace Galnoro.Mobile.Core.ViewModels
 
         private void MarkSelectedMatch()
         {
-            // The loop variable is a match row despite its name; all rows are recolored so only
-            // the selected one stays highlighted.
-            foreach (var league in Matches)
+            // All rows are recolored so only the selected one stays highlighted.
+            foreach (var row in Matches)
             {
-                league.TextColor = GetSelectedTextColor(league.Match.Id == SelectedMatch.Id);
-                league.BackColor = GetSelectedBackColor(league.Match.Id == SelectedMatch.Id);
-                league.VsColor = GetSelectedVsColor(league.Match.Id == SelectedMatch.Id);
+                row.TextColor = GetSelectedTextColor(row.Match.Id == SelectedMatch.Id);
+                row.BackColor = GetSelectedBackColor(row.Match.Id == SelectedMatch.Id);
+                row.VsColor = GetSelectedVsColor(row.Match.Id == SelectedMatch.Id);
             }
         }
 

@@ -14,7 +14,7 @@ namespace Galnoro.Mobile.Core.ViewModels
         private string email;
         private bool isShowingAddButton;
         private bool isInvalid;
-        private Color backColor;
+        private Color textColor;
 
         #endregion
 
@@ -67,20 +67,20 @@ namespace Galnoro.Mobile.Core.ViewModels
             set
             {
                 this.SetValue(ref this.isInvalid, value);
-                // Red marks an invalid address; otherwise the normal row background is restored.
-                this.BackColor = this.isInvalid ? Color.Red : Color.FromHex("#2a292e");
+                // Red marks an invalid address; otherwise the normal text colour is restored.
+                this.TextColor = this.isInvalid ? Color.Red : Color.FromHex("#2a292e");
             }
         }
 
-        public Color BackColor
+        public Color TextColor
         {
             get
             {
-                return this.backColor;
+                return this.textColor;
             }
             set
             {
-                this.SetValue(ref this.backColor, value);
+                this.SetValue(ref this.textColor, value);
             }
         }
 

@@ -25,7 +25,7 @@ namespace Galnoro.Mobile.Core.Views
         {
             // Base runs only after the view model finishes. If BindingContext holds another type,
             // the cast yields null and this throws.
-            await (BindingContext as GroupDetailViewModel).DisapearingAsync();
+            await (BindingContext as GroupDetailViewModel).DisappearingAsync();
 
             base.OnDisappearing();
         }
@@ -33,7 +33,7 @@ namespace Galnoro.Mobile.Core.Views
         protected override async void OnAppearing()
         {
             // Same ordering and cast rule as OnDisappearing.
-            await (BindingContext as GroupDetailViewModel).ApearingAsync();
+            await (BindingContext as GroupDetailViewModel).AppearingAsync();
 
             base.OnAppearing();
         }

@@ -8,7 +8,7 @@ namespace Galnoro.Mobile.Core.Views.Shared
 	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GroupDetailTabsView : ContentView
     {
-		public static readonly BindableProperty CurrentTabProperty = BindableProperty.Create("CurrentTab", typeof(DetailTabType), typeof(GroupDetailTabsView), DetailTabType.None, BindingMode.TwoWay, null, null, TabPropertyChanging, null, null);
+		public static readonly BindableProperty CurrentTabProperty = BindableProperty.Create(nameof(CurrentTab), typeof(DetailTabType), typeof(GroupDetailTabsView), DetailTabType.None, BindingMode.TwoWay, propertyChanging: TabPropertyChanging);
 
 		public GroupDetailTabsView()
 		{
